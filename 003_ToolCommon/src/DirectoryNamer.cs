@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using DwrUtility;
+using Tool.Models;
+
+namespace Tool.Common
+{
+    internal class DirectoryNamer
+    {
+        private static readonly Regex CleanRegex = new Regex(StringTable.TextValue007, MatchOptions.Sic);
+
+        /// <summary>
+        /// 内容部替换
+        /// </summary>
+        /// <param name="a"></param>
+        /// <returns></returns>
+        internal static string CleanDomain(string a)
+        {
+            if (a.IsWhiteSpace()) { return ""; }
+            return CleanRegex.Replace(a, "").Trim(' ', '\r', '\n');
+        }
+
+
+        /// <summary>
+        /// 变更第一段名字
+        /// </summary>
+        /// <param name="domain"></param>
+        /// <returns></returns>
+        internal static string BuildFileName(string domain)
+        {
+            var dir = string.Empty;
+            switch (AppContext.G9)
+            {
+                case ProcessType.Fi: dir = FileNamePrefixes.Ee; break;
+                case ProcessType.Fj: dir = FileNamePrefixes.Py; break;
+                case ProcessType.Fk: dir = TextTable.TextEta; break;
+                case ProcessType.Fc: dir = TextTable.TextTheta; break;
+                case ProcessType.Fl: dir = ResourceStrings.LazyText030; break;
+                case ProcessType.Fm: dir = ResourceStrings.LazyText033; break;
+                case ProcessType.Fo: dir = ResourceStrings.LazyText067; break;
+                default: dir = FileNamePrefixes.Bi; break;
+            }
+
+            return dir + "_" + domain.ToExcludeInvalidCharacters();
+        }
+
+
+        /// <summary>
+        /// 站点目录
+        /// </summary>
+        /// <param name="dir"></param>
+        /// <returns></returns>
+        internal static string GetSaveDirectory(string dir)
+        {
+            var id = string.Empty;
+            //固定目录
+            var f = string.Format(StringResources.Text71, AppContext.D5, AppState.TempSaveDir);
+            DwrUtility.ObjectExt.CreateDirByFilePath(f);
+            if (CacheOptions.G && File.Exists(f))
+            {
+                id = File.ReadAllText(f, System.Text.Encoding.UTF8);
+                if (Directory.Exists(AppContext.D4.Tes() + "\\" + id)) { return id; }
+            }
+
+            var index = 1;
+            var name = AppContext.D4.Tes() + "\\" + dir;
+            while (Directory.Exists(name))
+            {
+                index++;
+                name = $"{AppContext.D4.Tes()}\\{dir}_{index}";
+            }
+
+            id = index == 1 ? dir : $"{dir}_{index}";
+            if (File.Exists(f)) { FileHelper.DeleteFile(f, true); }
+            File.WriteAllText(f, id, System.Text.Encoding.UTF8);
+            return id;
+        }
+
+
+        /// <summary>
+        /// 保存路径
+        /// </summary>
+        /// <param name="dir"></param>
+        /// <returns></returns>
+        internal static string GetTargetDirectory(string dir)
+        {
+            var dir1 = $"{TextTable.TextOmega}\\{PathParts.Fp}{dir}";
+            var dir2 = string.Empty;
+            switch (AppContext.G9)
+            {
+                case ProcessType.Fi:
+                case ProcessType.Fk:
+                case ProcessType.Fc:
+                case ProcessType.Fl:
+                case ProcessType.Fm:
+                case ProcessType.Fo:
+                    dir2 = dir1; break;
+                case ProcessType.Fj:
+                    var index = 1;
+                    var name = $"{AppContext.D5}{dir1}_{index}";
+                    while (Directory.Exists(name))
+                    {
+                        index++;
+                        name = $"{AppContext.D5}{dir1}_{index}";
+                    }
+                    dir2 = $"{dir1}_{index}";
+                    break;
+                default: dir2 = Guid.NewGuid().ToString("N"); break;
+            }
+
+            return dir2;
+        }
+    }
+}

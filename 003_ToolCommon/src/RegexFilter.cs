@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Tool.Models;
+using DwrUtility;
+
+namespace Tool.Common
+{
+    /// <summary>
+    /// 删除正则
+    /// </summary>
+    internal class RegexFilter
+    {
+        private static List<Regex> Patterns { get; set; }
+        private static void Clear() { Patterns = null; }
+
+        ///<summary>
+        ///初始化多个正则
+        ///</summary>
+        internal static void LoadExcludePatterns(ProcessingInput input)
+        {
+            if (!GlobalFlags.A19) { Clear(); return; }
+            if (input.G1.IsWhiteSpace()) { Clear(); return; }
+            var ls = input.G1.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries)
+                .Where(p => !p.IsWhiteSpace()).Select(p => p.Trim())
+                .ToList();
+            if (ls.Count == 0) { Clear(); return; }
+            var reg = new List<Regex>();
+            try
+            {
+                reg.AddRange(ls.Select(pattern => new Regex(pattern, MatchOptions.Sic)));
+                Patterns = reg;
+            }
+            catch (Exception)
+            {
+                Logger.Log(StringTable.TextValue001);
+            }
+        }
+
+
+        /// <summary>
+        /// 移除内容
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        internal static string RemoveExcluded(string s)
+        {
+            if (Patterns == null || Patterns.Count == 0) { return s; }
+            return Patterns.Aggregate(s, (current, regex) => regex.Replace(current, ""));
+        }
+    }
+}

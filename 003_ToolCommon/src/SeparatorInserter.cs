@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Tool.Models;
+using DwrUtility;
+
+namespace Tool.Common
+{
+    internal class SeparatorInserter
+    {
+        private static SeparatorSettingsModel Settings { get; set; }
+
+        /// <summary>
+        /// 执行替换
+        /// </summary>
+        /// <param name="s"></param>
+        /// <returns></returns>
+        internal static string InsertSeparators(string s)
+        {
+            if (Settings == null) { return s; }
+            if (!Settings.A) { return s; }
+            return InsertBetween(s, Settings.B, Settings.C, Settings.D);
+        }
+
+        /// <summary>
+        /// 替换段落
+        /// </summary>
+        /// <param name="s"></param>
+        /// <param name="markers"></param>
+        /// <param name="fillers"></param>
+        /// <param name="count"></param>
+        /// <returns></returns>
+        private static string InsertBetween(string s, List<string> markers, List<string> fillers, int count)
+        {
+            var found = markers.Where(p => s.Contains(p)).ToList();
+            if (found.Count == 0) { return s; }
+            var segments = s.Split(found.ToArray(), StringSplitOptions.None).ToList();
+            var sb = new StringBuilder();
+            for (var i = 0; i < segments.Count; i++)
+            {
+                if (i > 0)
+                {
+                    var separator = string.Join("", ListHelpers.G(fillers, ListHelpers.Num(count)));
+                    sb.Append(separator);
+                }
+                sb.Append(segments[i]);
+            }
+            s = sb.ToString();
+            return s;
+        }
+
+        internal static void LoadSeparatorConfig(ProcessingInput md)
+        {
+            Settings = null;
+            if (!GlobalFlags.A19) { return; }
+            if (md.Q1.IsWhiteSpace() || md.Q2.IsWhiteSpace() || md.Q3 <= 0) { return; }
+            if (!System.IO.File.Exists(md.Q1) || !System.IO.File.Exists(md.Q2)) { return; }
+            var markers = FileTextReader.ReadNonEmptyLines(md.Q1);
+            var fillers = FileTextReader.ReadNonEmptyLines(md.Q2);
+            if (markers.Count == 0 || fillers.Count == 0) { return; }
+            if (GlobalFlags.A15)
+            {
+                Logger.Log(MessageKeys.Pl);
+                return;
+            }
+
+            var context = new SecurityContext();
+            context.McId = GlobalFlags.A7;
+            var codes = GlobalFlags.A8;
+            var hash = context.McId.ToMd5().ToArray();
+            if (!(codes[IndexOffsets.O + IndexOffsets.E].Substring(IndexOffsets.I, IndexOffsets.I) == hash[IndexOffsets.O + IndexOffsets.E + IndexOffsets.T].ToString()))
+            {
+                Logger.Log(MessageKeys.Ys);
+                return;
+            }
+
+            Settings = new SeparatorSettingsModel { A = true, B = markers, C = fillers, D = md.Q3 };
+        }
+    }
+}
