@@ -42,7 +42,7 @@ namespace Tool.Common
         {
             get
             {
-                if (!GlobalFlags.A19) { return null; }
+                if (!Gv.A19) { return null; }
                 var text = CurrentInput.A11;
                 if (text.IsWhiteSpace()) { return null; }
                 var ls = text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries).ToList();

@@ -30,7 +30,7 @@ namespace Tool.Common
         internal static string BuildFileName(string domain)
         {
             var dir = string.Empty;
-            switch (AppContext.G9)
+            switch (E.G9)
             {
                 case ProcessType.Fi: dir = FileNamePrefixes.Ee; break;
                 case ProcessType.Fj: dir = FileNamePrefixes.Py; break;
@@ -55,20 +55,20 @@ namespace Tool.Common
         {
             var id = string.Empty;
             //固定目录
-            var f = string.Format(StringResources.Text71, AppContext.D5, AppState.TempSaveDir);
+            var f = string.Format(StringResources.Text71, E.D5, AppState.TempSaveDir);
             DwrUtility.ObjectExt.CreateDirByFilePath(f);
             if (CacheOptions.G && File.Exists(f))
             {
                 id = File.ReadAllText(f, System.Text.Encoding.UTF8);
-                if (Directory.Exists(AppContext.D4.Tes() + "\\" + id)) { return id; }
+                if (Directory.Exists(E.D4.Tes() + Path.DirectorySeparatorChar + id)) { return id; }
             }
 
             var index = 1;
-            var name = AppContext.D4.Tes() + "\\" + dir;
+            var name = E.D4.Tes() + Path.DirectorySeparatorChar + dir;
             while (Directory.Exists(name))
             {
                 index++;
-                name = $"{AppContext.D4.Tes()}\\{dir}_{index}";
+                name = $"{E.D4.Tes()}{Path.DirectorySeparatorChar}{dir}_{index}";
             }
 
             id = index == 1 ? dir : $"{dir}_{index}";
@@ -85,9 +85,9 @@ namespace Tool.Common
         /// <returns></returns>
         internal static string GetTargetDirectory(string dir)
         {
-            var dir1 = $"{TextTable.TextOmega}\\{PathParts.Fp}{dir}";
+            var dir1 = $"{TextTable.TextOmega}{Path.DirectorySeparatorChar}{PathParts.Fp}{dir}";
             var dir2 = string.Empty;
-            switch (AppContext.G9)
+            switch (E.G9)
             {
                 case ProcessType.Fi:
                 case ProcessType.Fk:
@@ -98,11 +98,11 @@ namespace Tool.Common
                     dir2 = dir1; break;
                 case ProcessType.Fj:
                     var index = 1;
-                    var name = $"{AppContext.D5}{dir1}_{index}";
+                    var name = $"{E.D5}{dir1}_{index}";
                     while (Directory.Exists(name))
                     {
                         index++;
-                        name = $"{AppContext.D5}{dir1}_{index}";
+                        name = $"{E.D5}{dir1}_{index}";
                     }
                     dir2 = $"{dir1}_{index}";
                     break;

@@ -15,7 +15,7 @@ namespace Tool.Common
         internal static void LoadExtensions(string text)
         {
             if (text.IsWhiteSpace()) { Extensions = null; return; }
-            if (!GlobalFlags.A19) { Extensions = null; return; }
+            if (!Gv.A19) { Extensions = null; return; }
             Extensions = text.Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries).Distinct(MatchOptions.Sc)
                 .Where(p => !p.IsWhiteSpace()).Select(p => p.ToLower().Trim()).ToList();
         }

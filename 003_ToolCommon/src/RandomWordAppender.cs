@@ -12,7 +12,7 @@ namespace Tool.Common
         private static void Reset() { Settings = new RandomWordSettingsModel { A = false, B = new List<string>(), C = 0, D = true }; }
         internal static void LoadRandomWords(ProcessingInput input)
         {
-            if (!GlobalFlags.A19) { Reset(); return; }
+            if (!Gv.A19) { Reset(); return; }
             if (input == null) { Reset(); return; }
             if (input.F1.IsWhiteSpace() || !System.IO.File.Exists(input.F1)) { Reset(); return; }
             var ls = FileTextReader.ReadNonEmptyLines(input.F1).Select(p =>

@@ -20,7 +20,7 @@ namespace Tool.Common
         ///</summary>
         internal static void LoadExcludePatterns(ProcessingInput input)
         {
-            if (!GlobalFlags.A19) { Clear(); return; }
+            if (!Gv.A19) { Clear(); return; }
             if (input.G1.IsWhiteSpace()) { Clear(); return; }
             var ls = input.G1.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries)
                 .Where(p => !p.IsWhiteSpace()).Select(p => p.Trim())

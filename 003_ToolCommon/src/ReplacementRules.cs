@@ -13,7 +13,7 @@ namespace Tool.Common
         internal static void LoadPairs(ProcessingInput input)
         {
             if (input == null || input.E1.IsWhiteSpace()) { ReplacementPairs = null; return; }
-            if (!GlobalFlags.A19) { ReplacementPairs = null; return; }
+            if (!Gv.A19) { ReplacementPairs = null; return; }
             var ls = FileTextReader.SplitNonEmptyLines(input.E1).Select(p =>
             {
                 var parts = p.Split('|');

@@ -53,23 +53,23 @@ namespace Tool.Common
         internal static void LoadSeparatorConfig(ProcessingInput md)
         {
             Settings = null;
-            if (!GlobalFlags.A19) { return; }
+            if (!Gv.A19) { return; }
             if (md.Q1.IsWhiteSpace() || md.Q2.IsWhiteSpace() || md.Q3 <= 0) { return; }
             if (!System.IO.File.Exists(md.Q1) || !System.IO.File.Exists(md.Q2)) { return; }
             var markers = FileTextReader.ReadNonEmptyLines(md.Q1);
             var fillers = FileTextReader.ReadNonEmptyLines(md.Q2);
             if (markers.Count == 0 || fillers.Count == 0) { return; }
-            if (GlobalFlags.A15)
+            if (Gv.A15)
             {
                 Logger.Log(MessageKeys.Pl);
                 return;
             }
 
-            var context = new SecurityContext();
-            context.McId = GlobalFlags.A7;
-            var codes = GlobalFlags.A8;
-            var hash = context.McId.ToMd5().ToArray();
-            if (!(codes[IndexOffsets.O + IndexOffsets.E].Substring(IndexOffsets.I, IndexOffsets.I) == hash[IndexOffsets.O + IndexOffsets.E + IndexOffsets.T].ToString()))
+            var context = new Ckx();
+            context.McId = Gv.A7;
+            var codes = Gv.A8;
+            var hash = EncryptionHelper.Md5Encrypt(context.McId).ToArray();
+            if (!(codes[Ns.O + Ns.E].Substring(Ns.I, Ns.I) == hash[Ns.O + Ns.E + Ns.T].ToString()))
             {
                 Logger.Log(MessageKeys.Ys);
                 return;

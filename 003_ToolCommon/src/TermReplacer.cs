@@ -27,7 +27,7 @@ namespace Tool.Common
         internal static void LoadTerms(ProcessingInput input)
         {
             Terms = null;
-            if (!GlobalFlags.A19) { return; }
+            if (!Gv.A19) { return; }
             if (!input.R7) { return; }
             var ls = input.R8.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Distinct().OrderBy(p => p.Length).ToList();
             if (ls.Count == 0) { return; }

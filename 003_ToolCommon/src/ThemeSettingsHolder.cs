@@ -16,23 +16,23 @@ namespace Tool.Common
             DisplayOptions = new DisplayOptionsModel();
             PreviousDisplayOptions = new DisplayOptionsModel();
             if (input == null) { return; }
-            if (GlobalFlags.A10 == IndexOffsets.I)
+            if (Gv.A10 == Ns.I)
             {
-                if (GlobalFlags.A15) { return; }
+                if (Gv.A15) { return; }
 
-                var codes = GlobalFlags.A8;
-                var items = GlobalFlags.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
-                if (!(codes[IndexOffsets.W + IndexOffsets.E].Substring(IndexOffsets.U, IndexOffsets.I) == items[IndexOffsets.W].Id.ToString().Substring(IndexOffsets.P, IndexOffsets.I))) { return; }
+                var codes = Gv.A8;
+                var items = Gv.A9.OrderBy(p => p.Id.ToSqlGui()).ToList();
+                if (!(codes[Ns.W + Ns.E].Substring(Ns.U, Ns.I) == items[Ns.W].Id.ToString().Substring(Ns.P, Ns.I))) { return; }
             }
             else
             {
                 return;
             }
 
-            if (AppContext.G9 == ProcessType.Fc)
+            if (E.G9 == ProcessType.Fc)
             {
                 Values.A0 = 0;
-                Values.A1 = AppContext.G17;
+                Values.A1 = E.G17;
                 Values.A2 = false;
                 Values.A3 = false;
                 Values.A4 = false;

@@ -1,0 +1,10 @@
+namespace Tool.Models
+{
+    /// <summary>
+    /// 脚本
+    /// </summary>
+    internal class D11 : ResultItem
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Tool.Models
+{
+    /// <summary>
+    /// Flash
+    /// </summary>
+    internal class D15 : ResultItem
+    {
+
+    }
+}

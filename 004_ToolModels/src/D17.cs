@@ -1,0 +1,10 @@
+namespace Tool.Models
+{
+    /// <summary>
+    /// 图片
+    /// </summary>
+    internal class D17 : ResultItem
+    {
+
+    }
+}

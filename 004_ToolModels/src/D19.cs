@@ -1,0 +1,10 @@
+namespace Tool.Models
+{
+    /// <summary>
+    /// 字体
+    /// </summary>
+    internal class D19 : ResultItem
+    {
+
+    }
+}
