@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using ZalmenexUtility;
+using DwrUtility;
 using ExCSS;
 using HtmlAgilityPack;
 using Tool.Common;
@@ -99,7 +99,7 @@ namespace Tool.Parse
                                 string token = keys[Ns.Q].A;
                                 string secret = parts[Ns.E + Ns.Q] + keys[Ns.I].B;
 
-                                Rif license = new Dej(new En(), new C3()).GetModel<Rif>(token, secret);
+                                Rif license = new JwtTokenReader(new JWT.Serializers.JsonNetSerializer(), new JWT.JwtBase64UrlEncoder()).GetModel<Rif>(token, secret);
 
                                 // The check fails when the license is for another McId or its End
                                 // is at or before the Ticks in check. If End equals Ticks, it
@@ -113,7 +113,7 @@ namespace Tool.Parse
 
                         if (IsR == false)
                         {
-                            Loh.Log(Sg.Em);
+                            Logger.Log(Sg.Em);
                             // Stops the remaining selectors once the check has failed. Links
                             // already gathered from the first selector stay in haLists, and the
                             // comment-based matches below are still added.
@@ -233,7 +233,7 @@ namespace Tool.Parse
                         {
                             if (!Hrs.C)
                             {
-                                Loh.Log(string.Format(Tw.Jf, $@"{Ns.I}{Ns.O}"));
+                                Logger.Log(string.Format(Tw.Jf, $@"{Ns.I}{Ns.O}"));
                                 return;
                             }
                         }
@@ -517,17 +517,17 @@ namespace Tool.Parse
 
         /// <summary>
         /// Returns the text of style elements and inline style attributes, each list de-duplicated
-        /// with Co.Sc. Both are also joined into one stylesheet and handed to Cdhd.Gu for URL
+        /// with MatchOptions.Sc. Both are also joined into one stylesheet and handed to Cdhd.Gu for URL
         /// extraction.
         /// </summary>
-        internal static List<string> GetCssDocUrl(D3 param, ref D1 dataModel, Cdp pm)
+        internal static List<string> GetCssDocUrl(D3 param, ref D1 dataModel, DisplayOptionsModel pm)
         {
             List<string> doms = new List<string>();
             SetBaseHref(ref param);
-            List<string> hisCss = param.Doc.QuerySelectorAll(Cx.Ey).Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(Co.Sc).ToList();
+            List<string> hisCss = param.Doc.QuerySelectorAll(Cx.Ey).Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(MatchOptions.Sc).ToList();
             doms.AddRange(hisCss);
 
-            List<string> attCss = param.Doc.QuerySelectorAll("[" + Cx.Ey + "]").Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value).Where(p => !p.IsWhiteSpace()).Distinct(Co.Sc).ToList();
+            List<string> attCss = param.Doc.QuerySelectorAll("[" + Cx.Ey + "]").Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value).Where(p => !p.IsWhiteSpace()).Distinct(MatchOptions.Sc).ToList();
             doms.AddRange(attCss);
 
             // Inline declarations are wrapped in one synthetic rule under the class Cx.Sb so the
@@ -537,9 +537,9 @@ namespace Tool.Parse
             lstAllCss.AddRange(hisCss);
             lstAllCss.Add(cssText);
 
-            // Style blocks and the synthetic rule are joined with semicolons into a single sheet.
+            // Style blocks and the synthetic rule are joined with line breaks into a single sheet.
             // Relative URLs inside it resolve against the same base as the page.
-            StyleSheet doc = Obe.AsStyleSheet(string.Join(@";", lstAllCss));
+            Stylesheet doc = Obe.AsStyleSheet(string.Join("\n", lstAllCss));
             Cdhd.Gu(new D5 { Doc = doc, Guid = param.Guid, Url = param.Url, Uri = param.BaseUrl ?? param.ResUri }, ref dataModel, pm);
 
             return doms;
