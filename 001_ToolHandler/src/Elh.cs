@@ -23,11 +23,11 @@ namespace Tool.Handler
         internal static void A(Dym dym, Action<D22> report)
         {
             // Nothing is collected in Gf or YanMan mode.
-            if (E.G9 == Dte.Gf) return;
-            if (E.G9 == Dte.YanMan) return;
+            if (E.G9 == ProcessType.Gf) return;
+            if (E.G9 == ProcessType.YanMan) return;
             var rows = Da.GetList<D60>();
             // Gm mode skips page parsing and only builds the file list.
-            if (E.G9 != Dte.Gm)
+            if (E.G9 != ProcessType.Gm)
             {
                 Obe.Msg(report, Bp.Ia);
                 B(rows, report, dym);
@@ -36,7 +36,7 @@ namespace Tool.Handler
             {
                 if (p.FileCustomType == (int)Vl.Sc) return true;
                 if (E.G8 && p.FileCustomType == (int)Vl.Sp) return true;
-                if (E.G9 == Dte.Gm && p.FileCustomType == (int)Vl.Sp) return true;
+                if (E.G9 == ProcessType.Gm && p.FileCustomType == (int)Vl.Sp) return true;
                 return false;
             }).ToDict(p => p.ObjectUrl ?? "", p => p).Select(m => new D20
             {
@@ -69,7 +69,7 @@ namespace Tool.Handler
                 var d = DaUrl.GetList<D20>();
                 // When ScFile equals Co.Sc, URLs already stored are matched without regard to
                 // case.
-                var ct = Scof.ScFile == Co.Sc
+                var ct = Scof.ScFile == MatchOptions.Sc
                     ? l.Except(d, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList()
                     : l.Except(d, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
                 DaUrl.InsertBulk(ct);
@@ -215,7 +215,7 @@ namespace Tool.Handler
         {
             // In YaoDai mode only pictures and A11 rows are always stored; links, background
             // images, A9 and A12 are stored only when G17 is set.
-            if (E.G9 == Dte.YaoDai)
+            if (E.G9 == ProcessType.Fc)
             {
                 if (E.G17)
                 {
@@ -237,7 +237,7 @@ namespace Tool.Handler
                 Aa16(model.A16);
             }
 
-            if (E.G9 == Dte.YaoDai)
+            if (E.G9 == ProcessType.Fc)
             {
                 if (E.G17)
                 {
@@ -274,42 +274,42 @@ namespace Tool.Handler
         private static void Aa2(List<D10> data)
         {
             var r = DaUrl.GetList<D10>();
-            var l = data.Except(r, p => new x<string, string>(p.ScriptHref, p.ScriptUrl), p => new x<string, string>(p.ScriptHref, p.ScriptUrl)).ToDict(p => new x<string, string>(p.ScriptHref, p.ScriptUrl), p => p).Select(p => p.Value).ToList();
+            var l = data.Except(r, p => new w<string, string>(p.ScriptHref, p.ScriptUrl), p => new w<string, string>(p.ScriptHref, p.ScriptUrl)).ToDict(p => new w<string, string>(p.ScriptHref, p.ScriptUrl), p => p).Select(p => p.Value).ToList();
             DaUrl.InsertBulk(l);
         }
 
         private static void Aa3(List<D12> data)
         {
             var r = DaUrl.GetList<D12>();
-            var l = data.Except(r, p => new y<string, string>(p.BgImgHref, p.BgImgUrl), p => new y<string, string>(p.BgImgHref, p.BgImgUrl)).ToDict(p => new y<string, string>(p.BgImgHref, p.BgImgUrl), p => p).Select(p => p.Value).ToList();
+            var l = data.Except(r, p => new w<string, string>(p.BgImgHref, p.BgImgUrl), p => new w<string, string>(p.BgImgHref, p.BgImgUrl)).ToDict(p => new w<string, string>(p.BgImgHref, p.BgImgUrl), p => p).Select(p => p.Value).ToList();
             DaUrl.InsertBulk(l);
         }
 
         private static void Aa4(List<D16> data)
         {
             var r = DaUrl.GetList<D16>();
-            var l = data.Except(r, p => new z<string, string>(p.PictureHref, p.PictureUrl), p => new z<string, string>(p.PictureHref, p.PictureUrl)).ToDict(p => new z<string, string>(p.PictureHref, p.PictureUrl), p => p).Select(p => p.Value).ToList();
+            var l = data.Except(r, p => new w<string, string>(p.PictureHref, p.PictureUrl), p => new w<string, string>(p.PictureHref, p.PictureUrl)).ToDict(p => new w<string, string>(p.PictureHref, p.PictureUrl), p => p).Select(p => p.Value).ToList();
             DaUrl.InsertBulk(l);
         }
 
         private static void Aa5(List<D18> data)
         {
             var r = DaUrl.GetList<D18>();
-            var l = data.Except(r, p => new aa<string, string>(p.FontHref, p.FontUrl), p => new aa<string, string>(p.FontHref, p.FontUrl)).ToDict(p => new aa<string, string>(p.FontHref, p.FontUrl), p => p).Select(p => p.Value).ToList();
+            var l = data.Except(r, p => new w<string, string>(p.FontHref, p.FontUrl), p => new w<string, string>(p.FontHref, p.FontUrl)).ToDict(p => new w<string, string>(p.FontHref, p.FontUrl), p => p).Select(p => p.Value).ToList();
             DaUrl.InsertBulk(l);
         }
 
         private static void Aa6(List<D14> data)
         {
             var r = DaUrl.GetList<D14>();
-            var l = data.Except(r, p => new ab<string, string>(p.FlashHref, p.FlashUrl), p => new ab<string, string>(p.FlashHref, p.FlashUrl)).ToDict(p => new ab<string, string>(p.FlashHref, p.FlashUrl), p => p).Select(p => p.Value).ToList();
+            var l = data.Except(r, p => new w<string, string>(p.FlashHref, p.FlashUrl), p => new w<string, string>(p.FlashHref, p.FlashUrl)).ToDict(p => new w<string, string>(p.FlashHref, p.FlashUrl), p => p).Select(p => p.Value).ToList();
             DaUrl.InsertBulk(l);
         }
 
         private static void Aa16(List<D20A> data)
         {
             var r = DaUrl.GetList<D20A>();
-            var l = data.Except(r, p => new ac<string, string>(p.FileHref, p.FileUrl), p => new ac<string, string>(p.FileHref, p.FileUrl)).ToDict(p => new ac<string, string>(p.FileHref, p.FileUrl), p => p).Select(p => p.Value).ToList();
+            var l = data.Except(r, p => new w<string, string>(p.FileHref, p.FileUrl), p => new w<string, string>(p.FileHref, p.FileUrl)).ToDict(p => new w<string, string>(p.FileHref, p.FileUrl), p => p).Select(p => p.Value).ToList();
             DaUrl.InsertBulk(l);
         }
 
@@ -330,7 +330,7 @@ namespace Tool.Handler
             }
             else
             {
-                switch (Ind.C.J1)
+                switch (AppState.CurrentInput.J1)
                 {
                     case 0: bl = true; break;
                     case 1:

@@ -39,12 +39,6 @@ namespace DwrUtility.Lists
             }
         }
 
-        internal static IEnumerable<TResult> LeftJoin<TLeft, TRight, TKey, TResult>(this IEnumerable<TLeft> left, IEnumerable<TRight> right, Func<TLeft, TKey> leftKey, Func<TRight, TKey> rightKey, Func<TLeft, TRight, TResult> result)
-        {
-            var lookup = right.ToLookup(rightKey);
-            return left.SelectMany(l => lookup[leftKey(l)].DefaultIfEmpty(), result);
-        }
-
         internal static IEnumerable<T> Except<T, TOther, TKey>(this IEnumerable<T> source, IEnumerable<TOther> other, Func<T, TKey> key, Func<TOther, TKey> otherKey)
         {
             var keys = new HashSet<TKey>(other.Select(otherKey));

@@ -1,0 +1,30 @@
+using System;
+using System.Net.Http;
+using Tool.Common;
+
+namespace Tool.Service
+{
+    internal class Hsv
+    {
+        /// <summary>
+        /// 共用的 HttpClient
+        /// </summary>
+        internal static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+
+        /// <summary>
+        /// 读取地址的文本
+        /// </summary>
+        internal static string Grc(string url)
+        {
+            try
+            {
+                return Client.GetStringAsync(url).GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                Logger.Log(url, ex);
+                return null;
+            }
+        }
+    }
+}
