@@ -80,7 +80,7 @@ namespace Tool.Handler
                 }
                 else
                 {
-                    char[] c1 = Common.Obe.ToMd(Common.Gmi.A).ToArray();
+                    char[] c1 = Common.EncryptionHelper.Md5Encrypt(Gv.A7).ToArray();
                     if (Gv.A9.OrderBy(p => Common.Obe.ToSqlGui(p.Id)).ToList()[Common.Ns.T].B.Substring(Common.Ns.I, Common.Ns.I) != c1[Common.Ns.O].ToString()) list = list.Where(p => p.Depth <= Common.Ns.P).Take(c).ToList();
                 }
             }
@@ -109,13 +109,13 @@ namespace Tool.Handler
         }
 
         /// <summary>
-        /// This filter applies only when Common.Cd.G is set. Items whose target file already exists
+        /// This filter applies only when Common.CacheOptions.G is set. Items whose target file already exists
         /// under the save folder are skipped, which makes a rerun write only what is missing. When
         /// the flag is off, the list is returned unchanged.
         /// </summary>
         private static List<T> Guf<T>(List<T> list, Action<D22> report) where T : IOb
         {
-            if (!Common.Cd.G) return list;
+            if (!Common.CacheOptions.G) return list;
 
             Common.Obe.Msg(report, Common.Tz.Eg);
             string path = Common.Mes.GetSaveDirPath();
@@ -201,12 +201,12 @@ namespace Tool.Handler
                 {
                     // Every text output uses the encoding configured on the request model. This
                     // must stay consistent with the charset that Pah.A writes into each page.
-                    System.IO.File.WriteAllText(p, c, Common.Ind.RequestModel.FileEncoding);
+                    System.IO.File.WriteAllText(p, c, Common.AppState.RequestModel.FileEncoding);
                     return true;
                 }
                 catch (Exception)
                 {
-                    Common.Loh.Log($@"写入文件失败: {p}");
+                    Common.Logger.Log($@"写入文件失败: {p}");
                     return false;
                 }
             }
@@ -231,12 +231,12 @@ namespace Tool.Handler
                 // In Zip mode with Rdh enabled, text types (html, css, js, json) are transformed
                 // through Rdh.B and rewritten rather than copied. A blank text falls through to
                 // the plain binary copy below.
-                if (Common.E.G9 == Dte.Zip && Common.Rdh.D)
+                if (Common.E.G9 == ProcessType.Zip && Common.Rdh.D)
                 {
-                    if (ObjectExt.IsEquals(obj.FileExtensionName, ".html") ||
-                        ObjectExt.IsEquals(obj.FileExtensionName, ".css") ||
-                        ObjectExt.IsEquals(obj.FileExtensionName, ".js") ||
-                        ObjectExt.IsEquals(obj.FileExtensionName, ".json"))
+                    if (Common.Obe.IsEqual(obj.FileExtensionName, ".html") ||
+                        Common.Obe.IsEqual(obj.FileExtensionName, ".css") ||
+                        Common.Obe.IsEqual(obj.FileExtensionName, ".js") ||
+                        Common.Obe.IsEqual(obj.FileExtensionName, ".json"))
                     {
                         string x = p.ReadText();
                         if (!x.IsWhiteSpace())
@@ -275,7 +275,7 @@ namespace Tool.Handler
                 string dir = Common.Mes.GetSaveDirPath() + obj.FilePath;
                 Common.Obe.CreateDirectory(dir);
 
-                string html = Common.Fih.Racs(p, System.Text.Encoding.UTF8);
+                string html = Common.FileTextReader.ReadAllTextDetected(p, System.Text.Encoding.UTF8);
                 if (string.IsNullOrWhiteSpace(html)) html = "";
 
                 // Each replacement goes through AddMap, which records it in mum. The final
@@ -381,9 +381,9 @@ namespace Tool.Handler
                 // The page's declared charset is replaced when it is missing or differs from the
                 // configured output encoding, so the meta tag matches the encoding Wt actually
                 // writes.
-                if (encode == null || !Common.Obe.IsEqual(encode, Common.Ind.RequestModel.FileEncodingName)) html = DwrRestSharp.HtmlSheet.HtmlSheetExtension.ReplateHtmlCharsetEncoding(html, Common.Ind.RequestModel.FileEncodingName);
+                if (encode == null || !Common.Obe.IsEqual(encode, Common.AppState.RequestModel.FileEncodingName)) html = DwrRestSharp.HtmlSheet.HtmlSheetExtension.ReplateHtmlCharsetEncoding(html, Common.AppState.RequestModel.FileEncodingName);
 
-                html = Common.Dr.Dc(html);
+                html = Common.RegexFilter.RemoveExcluded(html);
                 html = Common.Dcd.A(html);
 
                 // A page that becomes empty after cleanup, or that does not parse, is not written
@@ -444,12 +444,12 @@ namespace Tool.Handler
 
                 html1 = Common.Dc.Ar(html1);
 
-                html1 = Common.Lc.Rp(html1);
+                html1 = Common.TermReplacer.ApplyTerms(html1);
 
-                html1 = Common.Ct.Rp(html1);
+                html1 = Common.ReplacementRules.ApplyReplacements(html1);
 
-                html1 = Common.Prd.B(html1);
-                html1 = Common.Dslc.A(html1, Common.Ndf.G);
+                html1 = Common.SeparatorInserter.InsertSeparators(html1);
+                html1 = Common.Dslc.A(html1, Common.ThemeSettingsHolder.PreviousDisplayOptions);
 
                 html1 = Common.Dvn.B(html1);
 
@@ -467,7 +467,7 @@ namespace Tool.Handler
 
                 html1 = Common.Obe.ReplaceBack(p);
 
-                html1 = Common.Kal.B(html1);
+                html1 = Common.RandomWordAppender.AppendRandomWords(html1);
 
                 Cfbc(obj, html1);
             }
@@ -557,7 +557,7 @@ namespace Tool.Handler
                             // When A1 is set and the link parses against the page URL, the
                             // attribute becomes a call to the script function from Ff.A1, with the
                             // absolute URI.
-                            if (Common.E.A1 && Common.Obe.TryParseUri(Common.Obe.ToUr(obj.ObjectUrl), item.PageHyperLink, ref uri))
+                            if (Common.E.A1 && Common.Obe.TryParseUri(Common.Obe.ToUr(obj.ObjectUrl), item.PageHyperLink, out uri))
                             {
                                 item.HtmlAttribute.Value = Common.Obe.AddMap($"{Common.Ff.A1()}('{uri}');", mum);
                             }
@@ -848,7 +848,7 @@ namespace Tool.Handler
             {
                 List<Rhm> reps = [];
                 D1 dm = new();
-                Parse.Fph.GetCssDocUrl(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm, Common.Ndf.C);
+                Parse.Fph.GetCssDocUrl(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm, Common.ThemeSettingsHolder.DisplayOptions);
                 // Hrefs of 4 characters or fewer are skipped. The rest are sorted longest first,
                 // so a short href that is a prefix of a longer one cannot corrupt the longer one
                 // when the text is replaced.
@@ -932,9 +932,9 @@ namespace Tool.Handler
 
                 if (!string.IsNullOrWhiteSpace(html))
                 {
-                    ExCSS.StyleSheet doc = Common.Obe.AsStyleSheet(html);
+                    ExCSS.Stylesheet doc = Common.Obe.AsStyleSheet(html);
                     D1 dm = new();
-                    Parse.Cdhd.Gu(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, Uri = Common.Obe.ToUr(obj.ObjectUrl) }, ref dm, Common.Ndf.C);
+                    Parse.Cdhd.Gu(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, Uri = Common.Obe.ToUr(obj.ObjectUrl) }, ref dm, Common.ThemeSettingsHolder.DisplayOptions);
                     List<Rhm> reps = [];
                     dm.A3.ForEach(item =>
                     {
@@ -989,9 +989,7 @@ namespace Tool.Handler
                     });
 
                     html = Common.Obe.ReplaceBack(Common.Obe.ReplaceLinkCss(html, reps));
-                    // Rdh.B runs here without checking Rdh.D, unlike the page and script paths,
-                    // which check that flag first.
-                    html = Common.Rdh.B(html);
+                    if (Common.Rdh.D) html = Common.Rdh.B(html);
                 }
 
                 Cfbc(obj, html);

@@ -57,6 +57,7 @@ namespace Tool.Tests
                 var result = TermReplacer.ApplyTerms(html);
                 Assert.Equal(html.Replace("a cat</p>", "a <a href=\"http://k/\">cat</a></p>"), result);
             });
+            TermReplacer.LoadTerms(new ProcessingInput());
         }
 
         [Fact]
