@@ -32,7 +32,7 @@ namespace Tool.Handler
             return text;
         }
 
-        private static string Saved<T>(Dictionary<string, T> objects, string url) where T : ResultItem
+        internal static string Saved<T>(Dictionary<string, T> objects, string url) where T : ResultItem
         {
             return objects.TryGetValue(url, out var item) && item?.FilePath != null && item.FileName != null ? item.FilePath + item.FileName : null;
         }

@@ -13,13 +13,18 @@ namespace Tool.DataAccess
     {
         private static readonly object Lock = new object();
 
+        /// <summary>
+        /// 保存路径可以是空字符串, 链接原文不去空白
+        /// </summary>
+        private static readonly BsonMapper Mapper = new BsonMapper { EmptyStringToNull = false, TrimWhitespace = false };
+
         protected abstract string FileName { get; }
 
         private LiteDatabase Open()
         {
             var dir = E.D5 + AppState.TempSaveDir;
             Directory.CreateDirectory(dir);
-            return new LiteDatabase(Path.Combine(dir, FileName));
+            return new LiteDatabase(Path.Combine(dir, FileName), Mapper);
         }
 
         internal List<T> GetList<T>()

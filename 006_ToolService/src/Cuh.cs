@@ -17,7 +17,10 @@ namespace Tool.Service
     {
         internal static void A(IEnumerable<ResultItem> items, Dym dym, Action<D22> report, Tem type)
         {
-            var list = items.Where(p => p.TempFileName == null || !File.Exists(E.D5 + p.TempFilePath + p.TempFileName)).ToList();
+            var all = items.ToList();
+            var list = all.Where(p => p.TempFileName == null || !File.Exists(E.D5 + p.TempFilePath + p.TempFileName)).ToList();
+            // 已下载但还没有保存位置的 (由页面行转来的文件) 只设置位置
+            all.Except(list).Where(p => p.FilePath == null).ToList().ForEach(p => Mes.SetSavePlace(p, type));
             var name = Obe.ToTypeName(type);
             list.RunTaskLimited(8, (id, item) => Download(item, dym, type), new TaskMessage<ResultItem>
             {

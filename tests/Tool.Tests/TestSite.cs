@@ -68,6 +68,7 @@ namespace Tool.Tests
         {
             listener.Stop();
             AppState.HostSet.Clear();
+            AppState.Hosts = new List<string>();
             AppState.CurrentInput = new ProcessingInput();
             E.G9 = ProcessType.Fa;
             E.G8 = false;
