@@ -9,7 +9,7 @@ namespace Tool.Service
         /// <summary>
         /// 共用的 HttpClient
         /// </summary>
-        internal static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+        internal static readonly HttpClient Client = new HttpClient();
 
         /// <summary>
         /// 读取地址的文本
