@@ -150,6 +150,8 @@ namespace Tool.Tests
             {
                 E.G9 = ProcessType.Fa;
                 CacheOptions.G = false;
+                E.D4 = E.D5 = null;
+                AppState.TempSaveDir = null;
             }
         }
 

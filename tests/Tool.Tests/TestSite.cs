@@ -67,6 +67,8 @@ namespace Tool.Tests
         public void Dispose()
         {
             listener.Stop();
+            E.D4 = E.D5 = E.D6 = null;
+            AppState.TempSaveDir = AppState.SaveDir = null;
             AppState.HostSet.Clear();
             AppState.Hosts = new List<string>();
             AppState.CurrentInput = new ProcessingInput();
