@@ -49,6 +49,7 @@ namespace Tool
 
             var name = DirectoryNamer.BuildFileName(urls[0].Host);
             AppState.TempSaveDir = DirectoryNamer.GetTargetDirectory(name);
+            if (!CacheOptions.G && Directory.Exists(E.D5 + AppState.TempSaveDir)) { Directory.Delete(E.D5 + AppState.TempSaveDir, true); }
             AppState.SaveDir = DirectoryNamer.GetSaveDirectory(name);
 
             var input = AppState.CurrentInput;

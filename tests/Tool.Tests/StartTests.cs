@@ -44,6 +44,24 @@ namespace Tool.Tests
             });
         }
 
+        [Fact]
+        public void NewRunInFixedTempFolderCopiesOnlyItsOwnSite()
+        {
+            using var first = new TestSite(new Dictionary<string, string> { ["index.html"] = @"<html><body><img src=""img/pic.png""></body></html>", ["img/pic.png"] = "p" });
+            using var second = new TestSite(new Dictionary<string, string> { ["index.html"] = @"<html><body><a href=""blog/post.html"">Post</a></body></html>", ["blog/post.html"] = "<html><body>Post</body></html>" });
+            var save = second.Root + "b";
+            try
+            {
+                Assert.Equal(0, Program.Main(new[] { first.Root + "a", first.Url + "index.html", "-m", "Fc" }));
+                Assert.Equal(0, Program.Main(new[] { save, second.Url + "index.html", second.Url + "blog/post.html", "-m", "Fc" }));
+                var root = Directory.GetDirectories(save).Single();
+                Assert.Equal(new[] { "blog/post.html", "index.html" }, Directory.GetFiles(root, "*", SearchOption.AllDirectories).Select(p => Path.GetRelativePath(root, p)).Order());
+                Assert.Equal(0, Program.Main(new[] { save, second.Url + "index.html", "-m", "Fc", "-c" }));
+                Assert.Equal(root, Directory.GetDirectories(save).Single());
+            }
+            finally { Directory.Delete(AppContext.BaseDirectory + "temp/t_images_127.0.0.1", true); }
+        }
+
         [Theory]
         [InlineData]
         [InlineData("save", "ftp://127.0.0.1/a.html")]
