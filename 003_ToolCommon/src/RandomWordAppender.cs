@@ -15,7 +15,7 @@ namespace Tool.Common
             if (!Gv.A19) { Reset(); return; }
             if (input == null) { Reset(); return; }
             if (input.F1.IsWhiteSpace() || !System.IO.File.Exists(input.F1)) { Reset(); return; }
-            var ls = FileTextReader.ReadNonEmptyLines(input.F1).Select(p =>
+            var ls = FileTextReader.ReadNonEmptyLines(input.F1).Where(p => p.Trim('|') != "").Select(p =>
             {
                 var parts = p.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                 var suffix = input.F3 ? " " + StringTable.TextValue002 : "";

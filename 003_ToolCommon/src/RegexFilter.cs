@@ -34,6 +34,7 @@ namespace Tool.Common
             }
             catch (Exception)
             {
+                Clear();
                 Logger.Log(StringTable.TextValue001);
             }
         }

@@ -29,7 +29,7 @@ namespace Tool.Common
             Terms = null;
             if (!Gv.A19) { return; }
             if (!input.R7) { return; }
-            var ls = input.R8.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Distinct().OrderBy(p => p.Length).ToList();
+            var ls = input.R8.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Distinct().OrderByDescending(p => p.Length).ToList();
             if (ls.Count == 0) { return; }
             Terms = ls.Select(p => new TermEntry { A = p, B = string.Format(string.Format(AltTextTable.AltTextBriar, input.R9), p) }).ToList();
             Reg = new Regex(AltTextTable.AltTextCobble, MatchOptions.Sic);
@@ -72,7 +72,7 @@ namespace Tool.Common
                 if (parts[i] == "") { sb.Append(matches.Count > i ? string.Format(AltTextTable.AltTextHeath, parts[i], matches[i]) : parts[i]); continue; }
 
                 var text = parts[i];
-                foreach (var term in matchedTerms) { text = text.Replace(term.A, term.B); }
+                if (matchedTerms.Count > 0) { text = Regex.Replace(text, string.Join("|", matchedTerms.Select(p => Regex.Escape(p.A))), m => matchedTerms.First(p => p.A == m.Value).B); }
                 sb.Append(matches.Count > i ? string.Format(AltTextTable.AltTextHeath, text, matches[i]) : text);
             }
 

@@ -56,6 +56,9 @@ namespace Tool.Tests
                 var html = "<html><head><title>cat</title></head><body><p class=\"cat\">a cat</p><a href=\"x\">cat</a><script>var cat;</script></body></html>";
                 var result = TermReplacer.ApplyTerms(html);
                 Assert.Equal(html.Replace("a cat</p>", "a <a href=\"http://k/\">cat</a></p>"), result);
+
+                TermReplacer.LoadTerms(new ProcessingInput { R7 = true, R8 = "cat\r\ncat food", R9 = "http://k/" });
+                Assert.Equal("<p><a href=\"http://k/\">cat food</a>, <a href=\"http://k/\">cat</a></p>", TermReplacer.ApplyTerms("<p>cat food, cat</p>"));
             });
             TermReplacer.LoadTerms(new ProcessingInput());
         }
