@@ -70,7 +70,7 @@ namespace Tool.Handler
                 // When ScFile equals Co.Sc, URLs already stored are matched without regard to
                 // case.
                 var ct = Scof.ScFile == MatchOptions.Sc
-                    ? l.Except(d, p => p.ObjectUrl.ToLower(), p => p.ObjectUrl.ToLower()).ToList()
+                    ? l.Except(d, p => p.ObjectUrl?.ToLower(), p => p.ObjectUrl?.ToLower()).ToList()
                     : l.Except(d, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
                 DaUrl.InsertBulk(ct);
             }

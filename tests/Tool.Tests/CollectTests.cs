@@ -95,6 +95,9 @@ namespace Tool.Tests
             var gm = Collect(site, "gm", (1, Vl.Paa, "a.png"), (1, Vl.Sc, "x"), (1, Vl.Sp, "x"));
             Assert.Empty(gm.GetList<D16>());
             Assert.Equal(new[] { (int)Vl.Sc, (int)Vl.Sp }, gm.GetList<D20>().Select(p => p.FileCustomType).OrderBy(p => p));
+            gm.InsertBulk(new List<D20> { new D20 { FileUrlGuid = Guid.NewGuid() } });
+            Elh.A(new Dym(), null);
+            Assert.Equal(3, gm.GetList<D20>().Count);
 
             E.G9 = ProcessType.Fc;
             var fc = Collect(site, "fc", (1, Vl.Paa, "a.png"));

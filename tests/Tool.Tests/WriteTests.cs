@@ -109,11 +109,12 @@ namespace Tool.Tests
         public void SheetsScriptsAndFilesAreWrittenWithLocalLinks()
         {
             using var site = new TestSite(new Dictionary<string, string>());
+            AppState.Hosts = new List<string> { "h.test" };
             var d1 = new D1();
             d1.Dict.A9ObjectUrl["http://h.test/css/more.css"] = Saved<D9>("styles/more.css");
             d1.Dict.A12ObjectUrl["http://h.test/img/bg.png"] = Saved<D13>("pics/bg.png");
             d1.Dict.A13ObjectUrl["http://h.test/fonts/f.woff"] = Saved<D19>("type/f.woff");
-            d1.A9.Add(Download<D9>(site, "http://h.test/css/site.css", "styles/site.css", @"@import ""more.css""; body{background:url(../img/bg.png)} @font-face{font-family:f;src:url(../fonts/f.woff)}"));
+            d1.A9.Add(Download<D9>(site, "http://h.test/css/site.css", "styles/site.css", @"@import ""more.css""; body{background:url(../img/bg.png)} @font-face{font-family:f;src:url(../fonts/f.woff)} a{background:url(../img/none.png)}"));
             var script = Download<D11>(site, "http://h.test/js/app.js", "scripts/app.js", "load('lib.js'); img.src = 'i/a.png'; css('s.css'); go('p.html');\n//# sourceMappingURL=app.js.map");
             d1.A10.Add(script);
             d1.Dict.DjsLink["lib.js"] = new Djs { Path = "scripts/lib.js" };
@@ -127,19 +128,14 @@ namespace Tool.Tests
             Ccm.Picture(d1, null);
 
             var root = Mes.GetSaveDirPath();
-            Assert.Equal(@"@import ""more.css""; body{background:url(../pics/bg.png)} @font-face{font-family:f;src:url(../type/f.woff)}", File.ReadAllText(root + "styles/site.css"));
+            Assert.Equal(@"@import ""more.css""; body{background:url(../pics/bg.png)} @font-face{font-family:f;src:url(../type/f.woff)} a{background:url(http://h.test/img/none.png)}", File.ReadAllText(root + "styles/site.css"));
             Assert.Equal("load('scripts/lib.js'); img.src = 'pics/a.png'; css('styles/s.css'); go('sub/p.html');\n", File.ReadAllText(root + "scripts/app.js"));
             Assert.Equal("png", File.ReadAllText(root + "pics/a.png"));
 
             E.G9 = ProcessType.Zip;
-            AppState.Hosts = new List<string> { "h.test" };
-            try
-            {
-                d1.A15.Add(Download<D20>(site, "http://h.test/f/list.html", "f/list.html", @"<a href=""http://h.test/x.html"">x</a>"));
-                Ccm.File(d1, null);
-                Assert.Equal(@"<a href=""/x.html"">x</a>", File.ReadAllText(root + "f/list.html"));
-            }
-            finally { AppState.Hosts = new List<string>(); }
+            d1.A15.Add(Download<D20>(site, "http://h.test/f/list.html", "f/list.html", @"<a href=""http://h.test/x.html"">x</a>"));
+            Ccm.File(d1, null);
+            Assert.Equal(@"<a href=""/x.html"">x</a>", File.ReadAllText(root + "f/list.html"));
         }
 
         [Fact]
