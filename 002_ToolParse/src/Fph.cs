@@ -211,7 +211,7 @@ namespace Tool.Parse
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception) { if (!attributes.Name.IsEqual(Go.Gp) && !attributes.Name.IsEqual(Go.Wh)) { continue; } }
                     }
 
                     // The prefix filter E.G4 applies only to values the regex did not extract. A
@@ -409,7 +409,7 @@ namespace Tool.Parse
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception) { if (!attributes.Name.IsEqual(Go.Wh)) { continue; } }
                     }
 
                     // Inline data images are skipped because they have no address to download.
@@ -532,7 +532,7 @@ namespace Tool.Parse
 
             // Inline declarations are wrapped in one synthetic rule under the class Cx.Sb so the
             // stylesheet parser accepts them as a single block.
-            string cssText = "." + Cx.Sb + "{" + string.Join(@";", attCss) + "}}";
+            string cssText = "." + Cx.Sb + "{" + string.Join(@";", attCss) + "}";
             List<string> lstAllCss = new List<string>();
             lstAllCss.AddRange(hisCss);
             lstAllCss.Add(cssText);
@@ -642,7 +642,7 @@ namespace Tool.Parse
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception) { if (!attributes.Name.IsEqual(Go.Wh)) { continue; } }
                     }
 
                     string toUrl = (param.BaseUrl ?? param.ResUri).Tru(src);
