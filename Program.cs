@@ -24,11 +24,11 @@ namespace Tool
             var urls = new List<Uri>();
             for (var i = 0; i < args.Length; i++)
             {
-                if (args[i] == "-c") { CacheOptions.G = true; }
+                if (args[i] == "-c") { CacheOptions.ContinueLastRun = true; }
                 else if (args[i] == "-m")
                 {
                     if (i + 1 == args.Length || !Enum.TryParse(args[++i], true, out ProcessType mode) || !Enum.IsDefined(mode)) { return PrintUsage(); }
-                    E.G9 = mode;
+                    RunSettings.Mode = mode;
                 }
                 else if (save == null) { save = args[i]; }
                 else if (args[i].IsHttpUrl() && args[i].ToUri() != null) { urls.Add(args[i].ToUri()); }
@@ -38,18 +38,18 @@ namespace Tool
             if (save == null || urls.Count == 0) { return PrintUsage(); }
 
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            Action<D22> report = d => Console.WriteLine(d.Message);
-            var dym = new Dym();
+            Action<ProgressMessage> report = d => Console.WriteLine(d.Message);
+            var downloadOptions = new DownloadOptions();
 
-            E.D4 = Path.GetFullPath(save).Tes() + "/";
-            Directory.CreateDirectory(E.D4);
-            E.D5 = E.D6 = AppContext.BaseDirectory;
+            RunSettings.SaveRoot = Path.GetFullPath(save).Tes() + "/";
+            Directory.CreateDirectory(RunSettings.SaveRoot);
+            RunSettings.TempRoot = RunSettings.DownloadRoot = AppContext.BaseDirectory;
             AppState.Hosts = urls.Select(p => p.Host).Distinct().ToList();
             AppState.HostSet.UnionWith(AppState.Hosts);
 
             var name = DirectoryNamer.BuildFileName(urls[0].Host);
             AppState.TempSaveDir = DirectoryNamer.GetTargetDirectory(name);
-            if (!CacheOptions.G && Directory.Exists(E.D5 + AppState.TempSaveDir)) { Directory.Delete(E.D5 + AppState.TempSaveDir, true); }
+            if (!CacheOptions.ContinueLastRun && Directory.Exists(RunSettings.TempRoot + AppState.TempSaveDir)) { Directory.Delete(RunSettings.TempRoot + AppState.TempSaveDir, true); }
             AppState.SaveDir = DirectoryNamer.GetSaveDirectory(name);
 
             var input = AppState.CurrentInput;
@@ -65,32 +65,32 @@ namespace Tool
                 var guid = Guid.NewGuid();
                 return new D60 { Guid = guid, PageGuid = guid, ObjectUrl = p, Depth = 1 };
             }).ToList();
-            Cuh.A(pages, dym, report, Tem.Page);
-            pages.ForEach(p => p.FileCustomType = (int)(p.ContentType.IsContain("html") ? Vl.Paa : Vl.Sc));
-            new DtDa().InsertBulk(pages);
+            Downloader.Download(pages, downloadOptions, report, ObjectType.Page);
+            pages.ForEach(p => p.FileCustomType = (int)(p.ContentType.IsContain("html") ? FileKind.Paa : FileKind.Sc));
+            new DownloadDa().InsertBulk(pages);
 
-            Elh.A(dym, report);
+            LinkCollector.Collect(downloadOptions, report);
 
-            var db = new DuDa();
+            var db = new UrlDa();
             var kinds = ThemeSettingsHolder.Settings;
-            Fetch<D9>(db, kinds.A2, Tem.Link, dym, report);
-            Fetch<D11>(db, kinds.A3, Tem.Script, dym, report);
-            Fetch<D13>(db, kinds.A1, Tem.BgImg, dym, report);
-            Fetch<D19>(db, kinds.A4, Tem.Font, dym, report);
-            Fetch<D15>(db, kinds.A5, Tem.Flash, dym, report);
-            Fetch<D17>(db, kinds.A6, Tem.Picture, dym, report);
-            Fetch<D20>(db, true, Tem.File, dym, report);
+            Fetch<D9>(db, kinds.StyleSheets, ObjectType.Link, downloadOptions, report);
+            Fetch<D11>(db, kinds.Scripts, ObjectType.Script, downloadOptions, report);
+            Fetch<D13>(db, kinds.BgImgs, ObjectType.BgImg, downloadOptions, report);
+            Fetch<D19>(db, kinds.Fonts, ObjectType.Font, downloadOptions, report);
+            Fetch<D15>(db, kinds.Flash, ObjectType.Flash, downloadOptions, report);
+            Fetch<D17>(db, kinds.Pictures, ObjectType.Picture, downloadOptions, report);
+            Fetch<D20>(db, true, ObjectType.File, downloadOptions, report);
 
-            var d1 = Build(db);
-            Ccm.Page(d1, report);
-            Ccm.Link(d1, report);
-            Ccm.Script(d1, report);
-            Ccm.Picture(d1, report);
-            Ccm.BgImg(d1, report);
-            Ccm.Font(d1, report);
-            Ccm.Flash(d1, report);
-            Ccm.File(d1, report);
-            Console.WriteLine(Mes.GetSaveDirPath());
+            var result = Build(db);
+            CopyWriter.Page(result, report);
+            CopyWriter.Link(result, report);
+            CopyWriter.Script(result, report);
+            CopyWriter.Picture(result, report);
+            CopyWriter.BgImg(result, report);
+            CopyWriter.Font(result, report);
+            CopyWriter.Flash(result, report);
+            CopyWriter.File(result, report);
+            Console.WriteLine(SavePaths.GetSaveDirPath());
             return 0;
         }
 
@@ -103,11 +103,11 @@ namespace Tool
         /// <summary>
         /// 每个地址下载一次
         /// </summary>
-        private static void Fetch<T>(DuDa db, bool keep, Tem type, Dym dym, Action<D22> report) where T : ResultItem
+        private static void Fetch<T>(UrlDa db, bool keep, ObjectType type, DownloadOptions downloadOptions, Action<ProgressMessage> report) where T : ResultItem
         {
             if (!keep) { return; }
             var items = Once(db.GetList<T>());
-            Cuh.A(items, dym, report, type);
+            Downloader.Download(items, downloadOptions, report, type);
             db.Updates(items);
         }
 
@@ -122,45 +122,45 @@ namespace Tool
         /// <summary>
         /// 脚本中的字符串 (按脚本地址解析) 对应的保存路径
         /// </summary>
-        private static List<Djs> Links(D11 script, List<string> strings, Func<string, string> saved)
+        private static List<ScriptLink> Links(D11 script, List<string> strings, Func<string, string> saved)
         {
-            var uri = Obe.ToUr(script.ObjectUrl);
-            return strings.Select(p => new Djs { Link = p, JsUrl = script.ObjectUrl, Path = saved(uri.Tru(p) ?? "") }).Where(p => p.Path != null).ToList();
+            var uri = Obe.ToUri(script.ObjectUrl);
+            return strings.Select(p => new ScriptLink { Link = p, JsUrl = script.ObjectUrl, Path = saved(uri.ToAbsoluteUrl(p) ?? "") }).Where(p => p.Path != null).ToList();
         }
 
-        private static D1 Build(DuDa db)
+        private static ParseResult Build(UrlDa db)
         {
-            var d1 = new D1
+            var result = new ParseResult
             {
-                A8 = db.GetList<D6>(),
-                A9 = Once(db.GetList<D9>()),
-                A10 = Once(db.GetList<D11>()),
-                A11 = Once(db.GetList<D17>()),
-                A12 = Once(db.GetList<D13>()),
-                A13 = Once(db.GetList<D19>()),
-                A14 = Once(db.GetList<D15>()),
-                A15 = Once(db.GetList<D20>())
+                Pages = db.GetList<D6>(),
+                Sheets = Once(db.GetList<D9>()),
+                Scripts = Once(db.GetList<D11>()),
+                Pictures = Once(db.GetList<D17>()),
+                BgImgs = Once(db.GetList<D13>()),
+                Fonts = Once(db.GetList<D19>()),
+                Flashes = Once(db.GetList<D15>()),
+                Files = Once(db.GetList<D20>())
             };
-            var dict = d1.Dict;
-            dict.A8ObjectUrl = d1.A8.Where(p => p.FilePath != null).ToDict(p => p.ObjectUrl, p => p.FilePath + p.FileName);
-            dict.A9ObjectUrl = d1.A9.ToDict(p => p.ObjectUrl, p => p);
-            dict.A10ObjectUrl = d1.A10.ToDict(p => p.ObjectUrl, p => p);
-            dict.A11ObjectUrl = d1.A11.ToDict(p => p.ObjectUrl, p => p);
-            dict.A12ObjectUrl = d1.A12.ToDict(p => p.ObjectUrl, p => p);
-            dict.A13ObjectUrl = d1.A13.ToDict(p => p.ObjectUrl, p => p);
-            dict.A14ObjectUrl = d1.A14.ToDict(p => p.ObjectUrl, p => p);
-            dict.A15ObjectUrl = d1.A15.ToDict(p => p.ObjectUrl, p => p);
+            var dict = result.Maps;
+            dict.PagesByUrl = result.Pages.Where(p => p.FilePath != null).ToDict(p => p.ObjectUrl, p => p.FilePath + p.FileName);
+            dict.SheetsByUrl = result.Sheets.ToDict(p => p.ObjectUrl, p => p);
+            dict.ScriptsByUrl = result.Scripts.ToDict(p => p.ObjectUrl, p => p);
+            dict.PicturesByUrl = result.Pictures.ToDict(p => p.ObjectUrl, p => p);
+            dict.BgImgsByUrl = result.BgImgs.ToDict(p => p.ObjectUrl, p => p);
+            dict.FontsByUrl = result.Fonts.ToDict(p => p.ObjectUrl, p => p);
+            dict.FlashesByUrl = result.Flashes.ToDict(p => p.ObjectUrl, p => p);
+            dict.FilesByUrl = result.Files.ToDict(p => p.ObjectUrl, p => p);
 
-            foreach (var script in d1.A10.Where(p => p.FilePath != null && File.Exists(E.D5 + p.TempFilePath + p.TempFileName)))
+            foreach (var script in result.Scripts.Where(p => p.FilePath != null && File.Exists(RunSettings.TempRoot + p.TempFilePath + p.TempFileName)))
             {
-                var jdl = Fjs.Gu(FileTextReader.ReadAllTextDetected(E.D5 + script.TempFilePath + script.TempFileName, Encoding.UTF8));
-                Links(script, jdl.Js, u => Ccml.Saved(dict.A10ObjectUrl, u)).ForEach(p => dict.DjsLink[p.Link] = p);
-                Links(script, jdl.Picture, u => Ccml.Saved(dict.A11ObjectUrl, u)).ForEach(p => dict.DpicLink[p.Link] = p);
-                Links(script, jdl.Css, u => Ccml.Saved(dict.A9ObjectUrl, u)).ForEach(p => dict.DcssLink[p.Link] = p);
-                d1.Dpage.AddRange(Links(script, jdl.Page, u => dict.A8ObjectUrl.GetValueOrDefault(u)));
+                var jdl = ScriptParser.GetStrings(FileTextReader.ReadAllTextDetected(RunSettings.TempRoot + script.TempFilePath + script.TempFileName, Encoding.UTF8));
+                Links(script, jdl.Js, u => MatchedLinkWriter.Saved(dict.ScriptsByUrl, u)).ForEach(p => dict.ScriptLinks[p.Link] = p);
+                Links(script, jdl.Picture, u => MatchedLinkWriter.Saved(dict.PicturesByUrl, u)).ForEach(p => dict.PictureLinks[p.Link] = p);
+                Links(script, jdl.Css, u => MatchedLinkWriter.Saved(dict.SheetsByUrl, u)).ForEach(p => dict.CssLinks[p.Link] = p);
+                result.ScriptPageLinks.AddRange(Links(script, jdl.Page, u => dict.PagesByUrl.GetValueOrDefault(u)));
             }
 
-            return d1;
+            return result;
         }
     }
 }

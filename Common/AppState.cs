@@ -65,6 +65,6 @@ namespace Tool.Common
             }
         }
 
-        internal static HashSet<string> HostSet = new HashSet<string>(MatchOptions.Sc);
+        internal static HashSet<string> HostSet = new HashSet<string>(MatchOptions.IgnoreCase);
     }
 }

@@ -5,6 +5,6 @@ namespace Tool.Common
     /// </summary>
     internal class CacheOptions
     {
-        internal static bool G { get; set; }
+        internal static bool ContinueLastRun { get; set; }
     }
 }

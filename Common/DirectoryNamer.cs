@@ -8,17 +8,17 @@ namespace Tool.Common
 {
     internal class DirectoryNamer
     {
-        private static readonly Regex CleanRegex = new Regex(StringTable.TextValue007, MatchOptions.Sic);
+        private static readonly Regex CleanRegex = new Regex(StringTable.TextValue007, MatchOptions.IgnoreCaseRegex);
 
         /// <summary>
         /// 内容部替换
         /// </summary>
-        /// <param name="a"></param>
+        /// <param name="domain"></param>
         /// <returns></returns>
-        internal static string CleanDomain(string a)
+        internal static string CleanDomain(string domain)
         {
-            if (a.IsWhiteSpace()) { return ""; }
-            return CleanRegex.Replace(a, "").Trim(' ', '\r', '\n');
+            if (domain.IsWhiteSpace()) { return ""; }
+            return CleanRegex.Replace(domain, "").Trim(' ', '\r', '\n');
         }
 
 
@@ -30,7 +30,7 @@ namespace Tool.Common
         internal static string BuildFileName(string domain)
         {
             var dir = string.Empty;
-            switch (E.G9)
+            switch (RunSettings.Mode)
             {
                 case ProcessType.Fi: dir = FileNamePrefixes.Ee; break;
                 case ProcessType.Fj: dir = FileNamePrefixes.Py; break;
@@ -55,20 +55,20 @@ namespace Tool.Common
         {
             var id = string.Empty;
             //固定目录
-            var f = string.Format(StringResources.Text71, E.D5, AppState.TempSaveDir);
+            var f = string.Format(StringResources.Text71, RunSettings.TempRoot, AppState.TempSaveDir);
             DwrUtility.ObjectExt.CreateDirByFilePath(f);
-            if (CacheOptions.G && File.Exists(f))
+            if (CacheOptions.ContinueLastRun && File.Exists(f))
             {
                 id = File.ReadAllText(f, System.Text.Encoding.UTF8);
-                if (Directory.Exists(E.D4.Tes() + Path.DirectorySeparatorChar + id)) { return id; }
+                if (Directory.Exists(RunSettings.SaveRoot.Tes() + Path.DirectorySeparatorChar + id)) { return id; }
             }
 
             var index = 1;
-            var name = E.D4.Tes() + Path.DirectorySeparatorChar + dir;
+            var name = RunSettings.SaveRoot.Tes() + Path.DirectorySeparatorChar + dir;
             while (Directory.Exists(name))
             {
                 index++;
-                name = $"{E.D4.Tes()}{Path.DirectorySeparatorChar}{dir}_{index}";
+                name = $"{RunSettings.SaveRoot.Tes()}{Path.DirectorySeparatorChar}{dir}_{index}";
             }
 
             id = index == 1 ? dir : $"{dir}_{index}";
@@ -87,7 +87,7 @@ namespace Tool.Common
         {
             var dir1 = $"{TextTable.TextOmega}{Path.DirectorySeparatorChar}{PathParts.Fp}{dir}";
             var dir2 = string.Empty;
-            switch (E.G9)
+            switch (RunSettings.Mode)
             {
                 case ProcessType.Fi:
                 case ProcessType.Fk:
@@ -98,11 +98,11 @@ namespace Tool.Common
                     dir2 = dir1; break;
                 case ProcessType.Fj:
                     var index = 1;
-                    var name = $"{E.D5}{dir1}_{index}";
+                    var name = $"{RunSettings.TempRoot}{dir1}_{index}";
                     while (Directory.Exists(name))
                     {
                         index++;
-                        name = $"{E.D5}{dir1}_{index}";
+                        name = $"{RunSettings.TempRoot}{dir1}_{index}";
                     }
                     dir2 = $"{dir1}_{index}";
                     break;

@@ -16,7 +16,7 @@ namespace Tool.Common
         {
             if (text.IsWhiteSpace()) { Extensions = null; return; }
             if (!Gv.A19) { Extensions = null; return; }
-            Extensions = text.Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries).Distinct(MatchOptions.Sc)
+            Extensions = text.Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries).Distinct(MatchOptions.IgnoreCase)
                 .Where(p => !p.IsWhiteSpace()).Select(p => p.ToLower().Trim()).ToList();
         }
 

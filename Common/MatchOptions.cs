@@ -8,8 +8,8 @@ namespace Tool.Common
     /// </summary>
     internal class MatchOptions
     {
-        internal static readonly StringComparer Sc = StringComparer.OrdinalIgnoreCase;
+        internal static readonly StringComparer IgnoreCase = StringComparer.OrdinalIgnoreCase;
 
-        internal static readonly RegexOptions Sic = RegexOptions.IgnoreCase;
+        internal static readonly RegexOptions IgnoreCaseRegex = RegexOptions.IgnoreCase;
     }
 }

@@ -28,22 +28,22 @@ namespace Tool.Common
         /// <summary>
         /// 进度信息
         /// </summary>
-        internal static void Msg(Action<D22> report, string text) => report?.Invoke(new D22 { Message = text });
+        internal static void Report(Action<ProgressMessage> report, string text) => report?.Invoke(new ProgressMessage { Message = text });
 
         /// <summary>
         /// 类型名称
         /// </summary>
-        internal static string ToTypeName(Tem type)
+        internal static string ToTypeName(ObjectType type)
         {
             switch (type)
             {
-                case Tem.Page: return "页面";
-                case Tem.Link: return "样式表";
-                case Tem.Script: return "脚本";
-                case Tem.Picture: return "图片";
-                case Tem.BgImg: return "背景图片";
-                case Tem.Font: return "字体";
-                case Tem.Flash: return "Flash";
+                case ObjectType.Page: return "页面";
+                case ObjectType.Link: return "样式表";
+                case ObjectType.Script: return "脚本";
+                case ObjectType.Picture: return "图片";
+                case ObjectType.BgImg: return "背景图片";
+                case ObjectType.Font: return "字体";
+                case ObjectType.Flash: return "Flash";
                 default: return "文件";
             }
         }
@@ -68,7 +68,7 @@ namespace Tool.Common
             return baseUri == null ? Uri.TryCreate(value, UriKind.Absolute, out uri) : Uri.TryCreate(baseUri, value, out uri);
         }
 
-        internal static Uri ToUr(string url) => url.ToUri();
+        internal static Uri ToUri(string url) => url.ToUri();
 
         /// <summary>
         /// 跳转后的地址, 没有时用原地址
@@ -78,7 +78,7 @@ namespace Tool.Common
         /// <summary>
         /// 绝对地址 (http/https, 去掉锚点)
         /// </summary>
-        internal static string Tru(this Uri uri, string href)
+        internal static string ToAbsoluteUrl(this Uri uri, string href)
         {
             if (href.IsWhiteSpace() || !TryParseUri(uri, href.Trim(), out var u)) { return null; }
             if (u.Scheme != Uri.UriSchemeHttp && u.Scheme != Uri.UriSchemeHttps) { return null; }
@@ -88,7 +88,7 @@ namespace Tool.Common
         /// <summary>
         /// 解码并去掉引号和空白
         /// </summary>
-        internal static string Es(this string s) => WebUtility.HtmlDecode(s ?? "").Trim().Trim('"', '\'').Trim();
+        internal static string CleanValue(this string s) => WebUtility.HtmlDecode(s ?? "").Trim().Trim('"', '\'').Trim();
 
         internal static bool IsDomainUrl(this string url)
         {
@@ -96,11 +96,11 @@ namespace Tool.Common
             return uri != null && AppState.HostSet.Contains(uri.Host);
         }
 
-        internal static bool IsFileByUrl(this string url) => FileExtensions.Contains(url.GetUrlExtension(), MatchOptions.Sc);
+        internal static bool IsFileByUrl(this string url) => FileExtensions.Contains(url.GetUrlExtension(), MatchOptions.IgnoreCase);
 
         internal static bool IsBase64Img(this string s) => s != null && s.Trim().IsStartsWith("data:image");
 
-        internal static bool IsMl(string s) => s != null && LinkPrefixes.Any(p => s.Trim().IsStartsWith(p));
+        internal static bool IsNotLink(string s) => s != null && LinkPrefixes.Any(p => s.Trim().IsStartsWith(p));
 
         internal static HtmlDocument AsHtmlDocument(string html)
         {
@@ -115,9 +115,9 @@ namespace Tool.Common
         /// <summary>
         /// 读取页面 (按页面声明的编码)
         /// </summary>
-        internal static string ReadHtmlSheet(IOb obj)
+        internal static string ReadHtmlSheet(ISavedObject obj)
         {
-            var path = E.D5 + obj.TempFilePath + obj.TempFileName;
+            var path = RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
             if (!File.Exists(path)) { return ""; }
             var bytes = File.ReadAllBytes(path);
             var html = Encoding.UTF8.GetString(bytes);
@@ -132,7 +132,7 @@ namespace Tool.Common
         /// </summary>
         internal static string ReadSheet(D9 obj)
         {
-            var path = E.D5 + obj.TempFilePath + obj.TempFileName;
+            var path = RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
             return File.Exists(path) ? FileTextReader.ReadAllTextDetected(path, Encoding.UTF8) : "";
         }
 
@@ -141,29 +141,29 @@ namespace Tool.Common
         /// <summary>
         /// 记录替换值, 返回占位符
         /// </summary>
-        internal static string AddMap(string value, List<Mum> mums)
+        internal static string AddMap(string value, List<MapEntry> mums)
         {
             var placeholder = $"tool-map-{Guid.NewGuid():N}";
-            mums.Add(new Mum { A = value, B = placeholder });
+            mums.Add(new MapEntry { Value = value, Placeholder = placeholder });
             return placeholder;
         }
 
         /// <summary>
         /// 占位符还原
         /// </summary>
-        internal static string ReplaceBack(Muc muc) => muc.Mums.Aggregate(muc.Html, (html, m) => html.Replace(m.B, m.A));
+        internal static string ReplaceBack(MappedText muc) => muc.Entries.Aggregate(muc.Html, (html, m) => html.Replace(m.Placeholder, m.Value));
 
         /// <summary>
         /// 替换样式中的 url() 和 @import
         /// </summary>
-        internal static Muc ReplaceLinkCss(string text, List<Rhm> reps)
+        internal static MappedText ReplaceLinkCss(string text, List<CssReplacement> reps)
         {
-            var muc = new Muc { Html = text ?? "" };
+            var muc = new MappedText { Html = text ?? "" };
             muc.Html = CssLink.Replace(muc.Html, m =>
             {
                 var i = m.Groups[2].Success ? 1 : 4;
                 var rep = reps.FirstOrDefault(r => r.Href == m.Groups[i + 1].Value.Trim());
-                return rep == null ? m.Value : m.Groups[i].Value + AddMap(rep.Link, muc.Mums) + m.Groups[i + 2].Value;
+                return rep == null ? m.Value : m.Groups[i].Value + AddMap(rep.Link, muc.Entries) + m.Groups[i + 2].Value;
             });
             return muc;
         }
@@ -171,7 +171,7 @@ namespace Tool.Common
         /// <summary>
         /// 两个保存路径之间的相对路径
         /// </summary>
-        internal static string Trp(string fromFile, string toFile)
+        internal static string RelativePath(string fromFile, string toFile)
         {
             var from = fromFile.Split('/');
             var to = toFile.Split('/');

@@ -9,7 +9,7 @@ namespace Tool.Common
     internal class RandomWordAppender
     {
         private static RandomWordSettingsModel Settings { get; set; }
-        private static void Reset() { Settings = new RandomWordSettingsModel { A = false, B = new List<string>(), C = 0, D = true }; }
+        private static void Reset() { Settings = new RandomWordSettingsModel { Enabled = false, Links = new List<string>(), Count = 0, NewWindow = true }; }
         internal static void LoadRandomWords(ProcessingInput input)
         {
             if (!Gv.A19) { Reset(); return; }
@@ -23,13 +23,13 @@ namespace Tool.Common
                 return string.Format(StringTable.TextValue003, parts[0], suffix, text);
             }).ToList();
             if (ls.Count == 0 || input.F2 <= 0) { Reset(); return; }
-            Settings = new RandomWordSettingsModel { A = true, B = ls, C = input.F2, D = input.F3 };
+            Settings = new RandomWordSettingsModel { Enabled = true, Links = ls, Count = input.F2, NewWindow = input.F3 };
         }
 
         internal static string AppendRandomWords(string s)
         {
-            if (Settings == null || !Settings.A) { return s; }
-            var words = Settings.B.OrderBy(p => Guid.NewGuid()).Take(Settings.C).ToList();
+            if (Settings == null || !Settings.Enabled) { return s; }
+            var words = Settings.Links.OrderBy(p => Guid.NewGuid()).Take(Settings.Count).ToList();
             var joined = string.Join(" ", words);
             return s.Replace(StringTable.TextValue004, joined + StringTable.TextValue004);
         }

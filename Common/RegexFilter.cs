@@ -29,7 +29,7 @@ namespace Tool.Common
             var reg = new List<Regex>();
             try
             {
-                reg.AddRange(ls.Select(pattern => new Regex(pattern, MatchOptions.Sic)));
+                reg.AddRange(ls.Select(pattern => new Regex(pattern, MatchOptions.IgnoreCaseRegex)));
                 Patterns = reg;
             }
             catch (Exception)

@@ -19,8 +19,8 @@ namespace Tool.Common
         internal static string InsertSeparators(string s)
         {
             if (Settings == null) { return s; }
-            if (!Settings.A) { return s; }
-            return InsertBetween(s, Settings.B, Settings.C, Settings.D);
+            if (!Settings.Enabled) { return s; }
+            return InsertBetween(s, Settings.Markers, Settings.Fillers, Settings.Count);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Tool.Common
             {
                 if (i > 0)
                 {
-                    var separator = string.Join("", ListHelpers.G(fillers, ListHelpers.Num(count)));
+                    var separator = string.Join("", ListHelpers.RandomItems(fillers, ListHelpers.RandomCount(count)));
                     sb.Append(separator);
                 }
                 sb.Append(segments[i]);
@@ -50,14 +50,14 @@ namespace Tool.Common
             return s;
         }
 
-        internal static void LoadSeparatorConfig(ProcessingInput md)
+        internal static void LoadSeparatorConfig(ProcessingInput input)
         {
             Settings = null;
             if (!Gv.A19) { return; }
-            if (md.Q1.IsWhiteSpace() || md.Q2.IsWhiteSpace() || md.Q3 <= 0) { return; }
-            if (!System.IO.File.Exists(md.Q1) || !System.IO.File.Exists(md.Q2)) { return; }
-            var markers = FileTextReader.ReadNonEmptyLines(md.Q1);
-            var fillers = FileTextReader.ReadNonEmptyLines(md.Q2);
+            if (input.Q1.IsWhiteSpace() || input.Q2.IsWhiteSpace() || input.Q3 <= 0) { return; }
+            if (!System.IO.File.Exists(input.Q1) || !System.IO.File.Exists(input.Q2)) { return; }
+            var markers = FileTextReader.ReadNonEmptyLines(input.Q1);
+            var fillers = FileTextReader.ReadNonEmptyLines(input.Q2);
             if (markers.Count == 0 || fillers.Count == 0) { return; }
             if (Gv.A15)
             {
@@ -75,7 +75,7 @@ namespace Tool.Common
                 return;
             }
 
-            Settings = new SeparatorSettingsModel { A = true, B = markers, C = fillers, D = md.Q3 };
+            Settings = new SeparatorSettingsModel { Enabled = true, Markers = markers, Fillers = fillers, Count = input.Q3 };
         }
     }
 }

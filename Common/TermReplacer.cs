@@ -31,13 +31,13 @@ namespace Tool.Common
             if (!input.R7) { return; }
             var ls = input.R8.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Distinct().OrderByDescending(p => p.Length).ToList();
             if (ls.Count == 0) { return; }
-            Terms = ls.Select(p => new TermEntry { A = p, B = string.Format(string.Format(AltTextTable.AltTextBriar, input.R9), p) }).ToList();
-            Reg = new Regex(AltTextTable.AltTextCobble, MatchOptions.Sic);
-            Reg1 = new Regex(AltTextTable.AltTextDrift, MatchOptions.Sic);
-            Reg2 = new Regex(AltTextTable.AltTextEbb, MatchOptions.Sic);
-            Reg3 = new Regex(AltTextTable.AltTextFern, MatchOptions.Sic);
-            Reg4 = new Regex(AltTextTable.AltTextJade, MatchOptions.Sic);
-            Reg5 = new Regex(AltTextTable.AltTextGlade, MatchOptions.Sic);
+            Terms = ls.Select(p => new TermEntry { Keyword = p, Link = string.Format(string.Format(AltTextTable.AltTextBriar, input.R9), p) }).ToList();
+            Reg = new Regex(AltTextTable.AltTextCobble, MatchOptions.IgnoreCaseRegex);
+            Reg1 = new Regex(AltTextTable.AltTextDrift, MatchOptions.IgnoreCaseRegex);
+            Reg2 = new Regex(AltTextTable.AltTextEbb, MatchOptions.IgnoreCaseRegex);
+            Reg3 = new Regex(AltTextTable.AltTextFern, MatchOptions.IgnoreCaseRegex);
+            Reg4 = new Regex(AltTextTable.AltTextJade, MatchOptions.IgnoreCaseRegex);
+            Reg5 = new Regex(AltTextTable.AltTextGlade, MatchOptions.IgnoreCaseRegex);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Tool.Common
             var matchedTerms = new List<TermEntry>();
             foreach (var term in Terms)
             {
-                if (s.IndexOf(term.A, StringComparison.OrdinalIgnoreCase) > -1) { matchedTerms.Add(term); }
+                if (s.IndexOf(term.Keyword, StringComparison.OrdinalIgnoreCase) > -1) { matchedTerms.Add(term); }
             }
 
             //把需要忽略的内容替换为 GUID
@@ -72,7 +72,7 @@ namespace Tool.Common
                 if (parts[i] == "") { sb.Append(matches.Count > i ? string.Format(AltTextTable.AltTextHeath, parts[i], matches[i]) : parts[i]); continue; }
 
                 var text = parts[i];
-                if (matchedTerms.Count > 0) { text = Regex.Replace(text, string.Join("|", matchedTerms.Select(p => Regex.Escape(p.A))), m => matchedTerms.First(p => p.A == m.Value).B); }
+                if (matchedTerms.Count > 0) { text = Regex.Replace(text, string.Join("|", matchedTerms.Select(p => Regex.Escape(p.Keyword))), m => matchedTerms.First(p => p.Keyword == m.Value).Link); }
                 sb.Append(matches.Count > i ? string.Format(AltTextTable.AltTextHeath, text, matches[i]) : text);
             }
 

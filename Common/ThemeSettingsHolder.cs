@@ -29,30 +29,30 @@ namespace Tool.Common
                 return;
             }
 
-            if (E.G9 == ProcessType.Fc)
+            if (RunSettings.Mode == ProcessType.Fc)
             {
-                Values.A0 = 0;
-                Values.A1 = E.G17;
-                Values.A2 = false;
-                Values.A3 = false;
-                Values.A4 = false;
-                Values.A5 = false;
-                Values.A6 = true;
+                Values.PictureDepth = 0;
+                Values.BgImgs = RunSettings.ImagesTakeBgImgs;
+                Values.StyleSheets = false;
+                Values.Scripts = false;
+                Values.Fonts = false;
+                Values.Flash = false;
+                Values.Pictures = true;
             }
             else
             {
-                Values.A0 = input.J1;
-                Values.A1 = input.J3;
-                Values.A2 = input.J4;
-                Values.A3 = input.J5;
-                Values.A4 = input.J6;
-                Values.A5 = input.J7;
-                Values.A6 = input.J8;
+                Values.PictureDepth = input.J1;
+                Values.BgImgs = input.J3;
+                Values.StyleSheets = input.J4;
+                Values.Scripts = input.J5;
+                Values.Fonts = input.J6;
+                Values.Flash = input.J7;
+                Values.Pictures = input.J8;
             }
 
-            DisplayOptions.BgImg = Values.A1;
-            DisplayOptions.Link = Values.A2;
-            DisplayOptions.Font = Values.A4;
+            DisplayOptions.BgImg = Values.BgImgs;
+            DisplayOptions.Link = Values.StyleSheets;
+            DisplayOptions.Font = Values.Fonts;
         }
 
         internal static StyleValues Settings => Values;

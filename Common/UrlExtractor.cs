@@ -9,7 +9,7 @@ namespace Tool.Common
         internal static bool TryExtractUrl(string line, out string result)
         {
             result = null;
-            var reg = new Regex(StringTable.TextValue005, MatchOptions.Sic);
+            var reg = new Regex(StringTable.TextValue005, MatchOptions.IgnoreCaseRegex);
             var match = reg.Match(line);
             if (match.Success)
             {
@@ -32,7 +32,7 @@ namespace Tool.Common
         internal static bool TryExtractHost(string line, out string result)
         {
             result = null;
-            var reg = new Regex(StringTable.TextValue006, MatchOptions.Sic);
+            var reg = new Regex(StringTable.TextValue006, MatchOptions.IgnoreCaseRegex);
             var match = reg.Match(line);
             if (match.Success)
             {

@@ -22,7 +22,7 @@ namespace Tool.DataAccess
 
         private LiteDatabase Open()
         {
-            var dir = E.D5 + AppState.TempSaveDir;
+            var dir = RunSettings.TempRoot + AppState.TempSaveDir;
             Directory.CreateDirectory(dir);
             return new LiteDatabase(Path.Combine(dir, FileName), Mapper);
         }

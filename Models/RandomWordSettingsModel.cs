@@ -7,9 +7,9 @@ namespace Tool.Models
     /// </summary>
     internal class RandomWordSettingsModel
     {
-        public bool A { get; set; }
-        public List<string> B { get; set; }
-        public int C { get; set; }
-        public bool D { get; set; }
+        public bool Enabled { get; set; }
+        public List<string> Links { get; set; }
+        public int Count { get; set; }
+        public bool NewWindow { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace Tool.Models
     /// <summary>
     /// 下载对象
     /// </summary>
-    internal class ResultItem : IOb
+    internal class ResultItem : ISavedObject
     {
         [BsonId]
         public int _id { get; set; }

@@ -7,9 +7,9 @@ namespace Tool.Models
     /// </summary>
     internal class SeparatorSettingsModel
     {
-        public bool A { get; set; }
-        public List<string> B { get; set; }
-        public List<string> C { get; set; }
-        public int D { get; set; }
+        public bool Enabled { get; set; }
+        public List<string> Markers { get; set; }
+        public List<string> Fillers { get; set; }
+        public int Count { get; set; }
     }
 }

@@ -5,12 +5,12 @@ namespace Tool.Models
     /// </summary>
     internal class StyleValues
     {
-        public int A0 { get; set; }
-        public bool A1 { get; set; } = true;
-        public bool A2 { get; set; } = true;
-        public bool A3 { get; set; } = true;
-        public bool A4 { get; set; } = true;
-        public bool A5 { get; set; } = true;
-        public bool A6 { get; set; } = true;
+        public int PictureDepth { get; set; }
+        public bool BgImgs { get; set; } = true;
+        public bool StyleSheets { get; set; } = true;
+        public bool Scripts { get; set; } = true;
+        public bool Fonts { get; set; } = true;
+        public bool Flash { get; set; } = true;
+        public bool Pictures { get; set; } = true;
     }
 }

@@ -5,7 +5,7 @@ namespace Tool.Models
     /// </summary>
     internal class TermEntry
     {
-        public string A { get; set; }
-        public string B { get; set; }
+        public string Keyword { get; set; }
+        public string Link { get; set; }
     }
 }

@@ -16,13 +16,13 @@ namespace Tool.Tests
         private const string Page = @"<html><head><link rel=""stylesheet"" href=""s.css""><script src=""s.js""></script>
 <style>.a{background:url(bg.png)}</style></head><body><img src=""PIC""></body></html>";
 
-        private static D60 Row(string url, int depth, Vl type)
+        private static D60 Row(string url, int depth, FileKind type)
         {
             var guid = Guid.NewGuid();
             return new D60 { Guid = guid, PageGuid = guid, ObjectUrl = url, Depth = depth, FileCustomType = (int)type };
         }
 
-        private static DuDa Collect(TestSite site, string run, params (int depth, Vl type, string picture)[] pages)
+        private static UrlDa Collect(TestSite site, string run, params (int depth, FileKind type, string picture)[] pages)
         {
             AppState.TempSaveDir = run;
             Directory.CreateDirectory(site.Root + run);
@@ -34,9 +34,9 @@ namespace Tool.Tests
                 File.WriteAllText(site.Root + row.TempFilePath + row.TempFileName, Page.Replace("PIC", p.picture));
                 return row;
             }).ToList();
-            new DtDa().InsertBulk(rows);
-            Elh.A(new Dym(), null);
-            return new DuDa();
+            new DownloadDa().InsertBulk(rows);
+            LinkCollector.Collect(new DownloadOptions(), null);
+            return new UrlDa();
         }
 
         [Fact]
@@ -53,13 +53,13 @@ namespace Tool.Tests
                 ["img/more.png"] = "png",
                 ["fonts/f.woff"] = "woff",
             });
-            var rows = new[] { "index.html", "about.html" }.Select(p => Row(site.Url + p, 1, Vl.Paa)).ToList();
-            Cuh.A(rows, new Dym(), null, Tem.Page);
-            new DtDa().InsertBulk(rows);
+            var rows = new[] { "index.html", "about.html" }.Select(p => Row(site.Url + p, 1, FileKind.Paa)).ToList();
+            Downloader.Download(rows, new DownloadOptions(), null, ObjectType.Page);
+            new DownloadDa().InsertBulk(rows);
 
-            Elh.A(new Dym(), null);
+            LinkCollector.Collect(new DownloadOptions(), null);
 
-            var db = new DuDa();
+            var db = new UrlDa();
             Assert.Equal(2, db.GetList<D6>().Count);
             Assert.Equal(2, db.GetList<D21>().Count);
             Assert.Single(db.GetList<D10>());
@@ -69,13 +69,13 @@ namespace Tool.Tests
             var links = db.GetList<D8>();
             Assert.Equal(new[] { "css/site.css", "more.css" }, links.Select(p => p.LinkHref).OrderBy(p => p));
             Assert.All(links, p => Assert.True(p.IsDownload));
-            var import = Assert.Single(db.GetList<D9>(), p => p.FileCustomType == (int)Vl.Ckb);
-            Assert.True(File.Exists(E.D5 + import.TempFilePath + import.TempFileName));
-            Assert.Equal(2, db.GetList<D13>().Count(p => p.TempFileName != null && File.Exists(E.D5 + p.TempFilePath + p.TempFileName)));
-            Assert.True(File.Exists(E.D5 + db.GetList<D19>().Single().TempFilePath + db.GetList<D19>().Single().TempFileName));
+            var import = Assert.Single(db.GetList<D9>(), p => p.FileCustomType == (int)FileKind.Ckb);
+            Assert.True(File.Exists(RunSettings.TempRoot + import.TempFilePath + import.TempFileName));
+            Assert.Equal(2, db.GetList<D13>().Count(p => p.TempFileName != null && File.Exists(RunSettings.TempRoot + p.TempFilePath + p.TempFileName)));
+            Assert.True(File.Exists(RunSettings.TempRoot + db.GetList<D19>().Single().TempFilePath + db.GetList<D19>().Single().TempFileName));
 
             var counts = new[] { db.GetList<D8>().Count, db.GetList<D12>().Count, db.GetList<D13>().Count, db.GetList<D21>().Count };
-            Elh.A(new Dym(), null);
+            LinkCollector.Collect(new DownloadOptions(), null);
             Assert.Equal(counts, new[] { db.GetList<D8>().Count, db.GetList<D12>().Count, db.GetList<D13>().Count, db.GetList<D21>().Count });
         }
 
@@ -85,28 +85,28 @@ namespace Tool.Tests
             using var site = new TestSite(new Dictionary<string, string>());
             foreach (var mode in new[] { ProcessType.Gf, ProcessType.YanMan })
             {
-                E.G9 = mode;
-                var db = Collect(site, mode.ToString(), (1, Vl.Paa, "a.png"), (1, Vl.Sc, "x"));
+                RunSettings.Mode = mode;
+                var db = Collect(site, mode.ToString(), (1, FileKind.Paa, "a.png"), (1, FileKind.Sc, "x"));
                 Assert.Empty(db.GetList<D16>());
                 Assert.Empty(db.GetList<D20>());
             }
 
-            E.G9 = ProcessType.Gm;
-            var gm = Collect(site, "gm", (1, Vl.Paa, "a.png"), (1, Vl.Sc, "x"), (1, Vl.Sp, "x"));
+            RunSettings.Mode = ProcessType.Gm;
+            var gm = Collect(site, "gm", (1, FileKind.Paa, "a.png"), (1, FileKind.Sc, "x"), (1, FileKind.Sp, "x"));
             Assert.Empty(gm.GetList<D16>());
-            Assert.Equal(new[] { (int)Vl.Sc, (int)Vl.Sp }, gm.GetList<D20>().Select(p => p.FileCustomType).OrderBy(p => p));
+            Assert.Equal(new[] { (int)FileKind.Sc, (int)FileKind.Sp }, gm.GetList<D20>().Select(p => p.FileCustomType).OrderBy(p => p));
             gm.InsertBulk(new List<D20> { new D20 { FileUrlGuid = Guid.NewGuid() } });
-            Elh.A(new Dym(), null);
+            LinkCollector.Collect(new DownloadOptions(), null);
             Assert.Equal(3, gm.GetList<D20>().Count);
 
-            E.G9 = ProcessType.Fc;
-            var fc = Collect(site, "fc", (1, Vl.Paa, "a.png"));
+            RunSettings.Mode = ProcessType.Fc;
+            var fc = Collect(site, "fc", (1, FileKind.Paa, "a.png"));
             Assert.Single(fc.GetList<D16>());
             Assert.Single(fc.GetList<D17>());
             Assert.Empty(fc.GetList<D8>().Concat<object>(fc.GetList<D12>()).Concat(fc.GetList<D10>()));
 
-            E.G17 = true;
-            var fcg = Collect(site, "fcg", (1, Vl.Paa, "a.png"));
+            RunSettings.ImagesTakeBgImgs = true;
+            var fcg = Collect(site, "fcg", (1, FileKind.Paa, "a.png"));
             Assert.Single(fcg.GetList<D8>());
             Assert.Single(fcg.GetList<D12>());
             Assert.Empty(fcg.GetList<D10>());
@@ -121,7 +121,7 @@ namespace Tool.Tests
             foreach (var (j1, pictures) in expected)
             {
                 AppState.CurrentInput.J1 = j1;
-                var db = Collect(site, "j" + j1, (1, Vl.Paa, "d1.png"), (2, Vl.Paa, "d2.png"));
+                var db = Collect(site, "j" + j1, (1, FileKind.Paa, "d1.png"), (2, FileKind.Paa, "d2.png"));
                 Assert.Equal(pictures, db.GetList<D16>().Select(p => p.PictureHref).OrderBy(p => p));
             }
         }
@@ -132,13 +132,13 @@ namespace Tool.Tests
             using var site = new TestSite(new Dictionary<string, string> { [""] = "<html></html>", ["a/page"] = "<html></html>", ["a/b.css"] = "p{}" });
             var items = new[] { "", "a/page?id=3", "a/b.css?v=1", "missing.png" }.Select(p => new ResultItem { ObjectUrl = site.Url + p }).ToList();
 
-            Cuh.A(items, new Dym(), null, Tem.Page);
+            Downloader.Download(items, new DownloadOptions(), null, ObjectType.Page);
 
             Assert.Equal("|index.html", items[0].FilePath + "|" + items[0].FileName);
             Assert.Matches("^a/[|]page_[0-9a-f]{8}[.]html$", items[1].FilePath + "|" + items[1].FileName);
             Assert.Matches("^b_[0-9a-f]{8}[.]css$", items[2].FileName);
             Assert.Null(items[3].FilePath);
-            Assert.True(File.Exists(E.D5 + items[2].TempFilePath + items[2].TempFileName));
+            Assert.True(File.Exists(RunSettings.TempRoot + items[2].TempFilePath + items[2].TempFileName));
             Assert.Equal(404, items[3].HttpStatusCode);
             Assert.Contains(site.Url + "missing.png", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "log.txt")));
         }

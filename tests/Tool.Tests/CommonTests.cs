@@ -132,12 +132,12 @@ namespace Tool.Tests
         public void DirectoryNamerNamesFoldersByModeAndReusesLastWithCache()
         {
             var root = Directory.CreateTempSubdirectory().FullName + "/";
-            E.D4 = root;
-            E.D5 = root + "tmp/";
+            RunSettings.SaveRoot = root;
+            RunSettings.TempRoot = root + "tmp/";
             try
             {
                 Assert.Equal(FileNamePrefixes.Bi + "_a.com8000", DirectoryNamer.BuildFileName("a.com:8000"));
-                E.G9 = ProcessType.Fc;
+                RunSettings.Mode = ProcessType.Fc;
                 Assert.Equal(TextTable.TextTheta + "_a.com", DirectoryNamer.BuildFileName("a.com"));
                 Assert.Equal("temp" + Path.DirectorySeparatorChar + "t_x", DirectoryNamer.GetTargetDirectory("x"));
 
@@ -146,14 +146,14 @@ namespace Tool.Tests
                 Directory.CreateDirectory(root + "x");
                 Assert.Equal("x_2", DirectoryNamer.GetSaveDirectory("x"));
                 Directory.CreateDirectory(root + "x_2");
-                CacheOptions.G = true;
+                CacheOptions.ContinueLastRun = true;
                 Assert.Equal("x_2", DirectoryNamer.GetSaveDirectory("x"));
             }
             finally
             {
-                E.G9 = ProcessType.Fa;
-                CacheOptions.G = false;
-                E.D4 = E.D5 = null;
+                RunSettings.Mode = ProcessType.Fa;
+                CacheOptions.ContinueLastRun = false;
+                RunSettings.SaveRoot = RunSettings.TempRoot = null;
                 AppState.TempSaveDir = null;
             }
         }
@@ -163,7 +163,7 @@ namespace Tool.Tests
         {
             ThemeSettingsHolder.LoadSettings(new ProcessingInput { J3 = false, J4 = false, J5 = false, J6 = false, J7 = false, J8 = false });
             var s = ThemeSettingsHolder.Settings;
-            Assert.True(s.A1 && s.A2 && s.A3 && s.A4 && s.A5 && s.A6);
+            Assert.True(s.BgImgs && s.StyleSheets && s.Scripts && s.Fonts && s.Flash && s.Pictures);
             var d = ThemeSettingsHolder.DisplayOptions;
             Assert.True(d.BgImg && d.Link && d.Font);
         }

@@ -11,9 +11,9 @@ namespace Tool.Tests
 {
     public class ParseTests
     {
-        private static D3 Page(string html, string url = "http://h.test/index.html")
+        private static PageParam Page(string html, string url = "http://h.test/index.html")
         {
-            return new D3 { Doc = Obe.AsHtmlDocument(html), Html = html, Guid = Guid.NewGuid(), Url = url, ResUri = new Uri(url) };
+            return new PageParam { Doc = Obe.AsHtmlDocument(html), Html = html, Guid = Guid.NewGuid(), Url = url, ResUri = new Uri(url) };
         }
 
         [Fact]
@@ -26,29 +26,29 @@ namespace Tool.Tests
 <style>body{background:url(img/bg.png)} @font-face{font-family:f;src:url('fonts/f.woff2')}</style></head>
 <body style=""background-image:url(img/bg2.png)""><img src=""img/a.png"" srcset=""img/a1.png 1x, img/a2.png 2x""><img src=""img/a.png"">
 <embed src=""media/m.swf""></body></html>");
-            var dataDir = E.D5;
-            E.D5 = run;
+            var dataDir = RunSettings.TempRoot;
+            RunSettings.TempRoot = run;
             ThemeSettingsHolder.LoadSettings(new ProcessingInput());
             try
             {
-                var d1 = Phhr.GetPageUrl(new D60 { PageGuid = Guid.NewGuid(), ObjectUrl = "http://h.test/index.html", TempFilePath = "", TempFileName = "p.html" });
+                var d1 = PageReader.GetPageUrl(new D60 { PageGuid = Guid.NewGuid(), ObjectUrl = "http://h.test/index.html", TempFilePath = "", TempFileName = "p.html" });
 
                 Assert.Equal(new[] { "css/a.css|http://h.test/sub/css/a.css|False", "fav.ico|http://h.test/sub/fav.ico|False", "p.js|http://h.test/sub/p.js|True" },
-                    d1.A1.Select(p => $"{p.LinkHref}|{p.LinkUrl}|{p.IsPreFile}"));
-                Assert.Equal("js/app.js", Assert.Single(d1.A2).ScriptHref);
-                Assert.Equal(new[] { "img/a.png", "img/a.png", "img/a1.png", "img/a2.png" }, d1.A4.Select(p => p.PictureHref).OrderBy(p => p));
-                Assert.Equal(new[] { "img/bg.png", "img/bg2.png" }, d1.A3.Select(p => p.BgImgHref).OrderBy(p => p));
-                Assert.Equal("http://h.test/sub/fonts/f.woff2", Assert.Single(d1.A5).FontUrl);
-                Assert.Equal("http://h.test/sub/media/m.swf", Assert.Single(d1.A6).FlashUrl);
+                    d1.SheetLinks.Select(p => $"{p.LinkHref}|{p.LinkUrl}|{p.IsPreFile}"));
+                Assert.Equal("js/app.js", Assert.Single(d1.ScriptLinks).ScriptHref);
+                Assert.Equal(new[] { "img/a.png", "img/a.png", "img/a1.png", "img/a2.png" }, d1.PictureLinks.Select(p => p.PictureHref).OrderBy(p => p));
+                Assert.Equal(new[] { "img/bg.png", "img/bg2.png" }, d1.BgImgLinks.Select(p => p.BgImgHref).OrderBy(p => p));
+                Assert.Equal("http://h.test/sub/fonts/f.woff2", Assert.Single(d1.FontLinks).FontUrl);
+                Assert.Equal("http://h.test/sub/media/m.swf", Assert.Single(d1.FlashLinks).FlashUrl);
 
-                Assert.Equal("http://h.test/sub/css/a.css", Assert.Single(d1.A9).ObjectUrl);
-                Assert.Single(d1.A10);
-                Assert.Equal(3, d1.A11.Count);
-                Assert.Equal(2, d1.A12.Count);
-                Assert.Single(d1.A13);
-                Assert.Single(d1.A14);
+                Assert.Equal("http://h.test/sub/css/a.css", Assert.Single(d1.Sheets).ObjectUrl);
+                Assert.Single(d1.Scripts);
+                Assert.Equal(3, d1.Pictures.Count);
+                Assert.Equal(2, d1.BgImgs.Count);
+                Assert.Single(d1.Fonts);
+                Assert.Single(d1.Flashes);
             }
-            finally { E.D5 = dataDir; }
+            finally { RunSettings.TempRoot = dataDir; }
         }
 
         [Fact]
@@ -57,17 +57,17 @@ namespace Tool.Tests
             var page = Page(@"<a href=""#top""></a><a href=""mailto:a@b""></a><a href=""docs/a.html#x""></a><a href=""docs/private.html""></a>
 <a href=""other.html""></a><a href=""http://other.test/docs/x.html""></a><a onclick=""go('docs/r.html')"" href=""#""></a>");
             AppState.HostSet.Add("h.test");
-            E.A2 = new List<string> { "docs" };
-            E.E5 = new List<string> { "private" };
-            var selectors = E.B3;
+            RunSettings.PageIncludes = new List<string> { "docs" };
+            RunSettings.PageExcludes = new List<string> { "private" };
+            var selectors = RunSettings.PageSelectors;
             try
             {
-                Assert.Equal(new[] { "http://h.test/docs/a.html" }, Fph.GetHyperLinkUrl(false, page, true, true, false).Select(p => p.PageHyperLinkToUrl));
-                Assert.Equal(2, Fph.GetHyperLinkUrl(true, page, true, true, false).Count);
-                Assert.Equal(3, Fph.GetHyperLinkUrl(false, page, false, false, false).Count);
+                Assert.Equal(new[] { "http://h.test/docs/a.html" }, PageParser.GetHyperLinkUrl(false, page, true, true, false).Select(p => p.PageHyperLinkToUrl));
+                Assert.Equal(2, PageParser.GetHyperLinkUrl(true, page, true, true, false).Count);
+                Assert.Equal(3, PageParser.GetHyperLinkUrl(false, page, false, false, false).Count);
 
-                E.B3 = new List<D4> { new D4 { Selector = "a", Attribute = "onclick", Regex = @"[\w/]+\.html" } };
-                var link = Assert.Single(Fph.GetHyperLinkUrl(false, page, true, true, true));
+                RunSettings.PageSelectors = new List<SelectorSetting> { new SelectorSetting { Selector = "a", Attribute = "onclick", Regex = @"[\w/]+\.html" } };
+                var link = Assert.Single(PageParser.GetHyperLinkUrl(false, page, true, true, true));
                 Assert.Equal("docs/r.html", link.PageHyperLink);
                 Assert.True(link.IsReplace);
                 Assert.Equal("onclick", link.HtmlAttribute.Name);
@@ -75,9 +75,9 @@ namespace Tool.Tests
             finally
             {
                 AppState.HostSet.Clear();
-                E.A2 = new List<string>();
-                E.E5 = new List<string>();
-                E.B3 = selectors;
+                RunSettings.PageIncludes = new List<string>();
+                RunSettings.PageExcludes = new List<string>();
+                RunSettings.PageSelectors = selectors;
             }
         }
 
@@ -86,32 +86,32 @@ namespace Tool.Tests
         {
             var page = Page(@"<head><!--[if lt IE 9]><script src=""ie.js""></script><link rel=""stylesheet"" href=""ie.css""><![endif]--></head>
 <body><div data-bg=""img/raw.png""></div><div data-file=""files/a.zip""></div></body>");
-            Tol.Gd = @"data-bg=""([^""]+)""";
-            Tol.Ge = @"data-file=""([^""]+)""";
+            RawHtmlPatterns.Pictures = @"data-bg=""([^""]+)""";
+            RawHtmlPatterns.Files = @"data-file=""([^""]+)""";
             try
             {
-                var d1 = new D1();
-                Fph.GetScriptUrl(page, ref d1);
-                Fph.GetLinkUrl(page, ref d1);
-                Fph.GetPictureUrl(page, ref d1);
-                Fph.GetFileUrl(page, ref d1);
-                Assert.Empty(d1.A1.Concat<object>(d1.A2).Concat(d1.A4).Concat(d1.A16));
+                var d1 = new ParseResult();
+                PageParser.GetScriptUrl(page, ref d1);
+                PageParser.GetLinkUrl(page, ref d1);
+                PageParser.GetPictureUrl(page, ref d1);
+                PageParser.GetFileUrl(page, ref d1);
+                Assert.Empty(d1.SheetLinks.Concat<object>(d1.ScriptLinks).Concat(d1.PictureLinks).Concat(d1.FileLinks));
 
                 Gv.A19 = true;
-                Fph.GetScriptUrl(page, ref d1);
-                Fph.GetLinkUrl(page, ref d1);
-                Fph.GetPictureUrl(page, ref d1);
-                Fph.GetFileUrl(page, ref d1);
-                Assert.Equal("http://h.test/ie.js", Assert.Single(d1.A2, p => p.ScriptType == 2).ScriptUrl);
-                Assert.Equal("http://h.test/ie.css", Assert.Single(d1.A1, p => p.LinkType == 2).LinkUrl);
-                Assert.Equal("http://h.test/img/raw.png", Assert.Single(d1.A4, p => p.PicutureType == 3).PictureUrl);
-                Assert.Equal("http://h.test/files/a.zip", Assert.Single(d1.A16).FileUrl);
+                PageParser.GetScriptUrl(page, ref d1);
+                PageParser.GetLinkUrl(page, ref d1);
+                PageParser.GetPictureUrl(page, ref d1);
+                PageParser.GetFileUrl(page, ref d1);
+                Assert.Equal("http://h.test/ie.js", Assert.Single(d1.ScriptLinks, p => p.ScriptType == 2).ScriptUrl);
+                Assert.Equal("http://h.test/ie.css", Assert.Single(d1.SheetLinks, p => p.LinkType == 2).LinkUrl);
+                Assert.Equal("http://h.test/img/raw.png", Assert.Single(d1.PictureLinks, p => p.PicutureType == 3).PictureUrl);
+                Assert.Equal("http://h.test/files/a.zip", Assert.Single(d1.FileLinks).FileUrl);
             }
             finally
             {
                 Gv.A19 = false;
-                Tol.Gd = null;
-                Tol.Ge = null;
+                RawHtmlPatterns.Pictures = null;
+                RawHtmlPatterns.Files = null;
             }
         }
 
@@ -120,23 +120,23 @@ namespace Tool.Tests
         {
             var sheet = Obe.AsStyleSheet(@"@import url('more.css'); a{color:red;background:url(a.png)} @media (max-width:9px){b{background-image:url(""m.png""),url(data:image/png;base64,AA)}}
 @font-face{font-family:f;src:url(f.woff2) format('woff2')}");
-            var param = new D5 { Doc = sheet, Url = "http://h.test/css/s.css", Uri = new Uri("http://h.test/css/s.css") };
-            var d1 = new D1();
-            Cdhd.Gu(param, ref d1, new DisplayOptionsModel());
-            Assert.Equal(new[] { "a.png", "m.png" }, d1.A3.Select(p => p.BgImgHref));
-            Assert.Equal("http://h.test/css/m.png", d1.A3[1].BgImgUrl);
-            Assert.Equal("http://h.test/css/f.woff2", Assert.Single(d1.A5).FontUrl);
-            Assert.Equal("more.css", Assert.Single(d1.A1).LinkHref);
+            var param = new SheetParam { Doc = sheet, Url = "http://h.test/css/s.css", Uri = new Uri("http://h.test/css/s.css") };
+            var d1 = new ParseResult();
+            CssLinkParser.GetUrls(param, ref d1, new DisplayOptionsModel());
+            Assert.Equal(new[] { "a.png", "m.png" }, d1.BgImgLinks.Select(p => p.BgImgHref));
+            Assert.Equal("http://h.test/css/m.png", d1.BgImgLinks[1].BgImgUrl);
+            Assert.Equal("http://h.test/css/f.woff2", Assert.Single(d1.FontLinks).FontUrl);
+            Assert.Equal("more.css", Assert.Single(d1.SheetLinks).LinkHref);
 
-            d1 = new D1();
-            Cdhd.Gu(param, ref d1, new DisplayOptionsModel { BgImg = false, Font = false, Link = false });
-            Assert.Empty(d1.A3.Concat<object>(d1.A5).Concat(d1.A1));
+            d1 = new ParseResult();
+            CssLinkParser.GetUrls(param, ref d1, new DisplayOptionsModel { BgImg = false, Font = false, Link = false });
+            Assert.Empty(d1.BgImgLinks.Concat<object>(d1.FontLinks).Concat(d1.SheetLinks));
         }
 
         [Fact]
         public void ScriptStringsAreSortedByKind()
         {
-            var jdl = Fjs.Gu("load('a.js'); img.src = \"i/b.PNG?x=1\"; css('c.css'); go('p.html', 'q.htm'); say('hello');");
+            var jdl = ScriptParser.GetStrings("load('a.js'); img.src = \"i/b.PNG?x=1\"; css('c.css'); go('p.html', 'q.htm'); say('hello');");
             Assert.Equal(new[] { "a.js" }, jdl.Js);
             Assert.Equal(new[] { "i/b.PNG?x=1" }, jdl.Picture);
             Assert.Equal(new[] { "c.css" }, jdl.Css);

@@ -34,8 +34,8 @@ namespace Tool.Tests
             Task.Run(Serve);
 
             Root = Directory.CreateTempSubdirectory().FullName + "/";
-            E.D4 = Root + "save/";
-            E.D5 = E.D6 = Root;
+            RunSettings.SaveRoot = Root + "save/";
+            RunSettings.TempRoot = RunSettings.DownloadRoot = Root;
             AppState.TempSaveDir = "run";
             AppState.SaveDir = "site";
             Directory.CreateDirectory(Root + "run");
@@ -67,16 +67,16 @@ namespace Tool.Tests
         public void Dispose()
         {
             listener.Stop();
-            E.D4 = E.D5 = E.D6 = null;
+            RunSettings.SaveRoot = RunSettings.TempRoot = RunSettings.DownloadRoot = null;
             AppState.TempSaveDir = AppState.SaveDir = null;
             AppState.HostSet.Clear();
             AppState.Hosts = new List<string>();
             AppState.CurrentInput = new ProcessingInput();
-            E.G9 = ProcessType.Fa;
-            E.G8 = false;
-            E.G17 = false;
+            RunSettings.Mode = ProcessType.Fa;
+            RunSettings.FileListTakesPictures = false;
+            RunSettings.ImagesTakeBgImgs = false;
             Gv.A23 = null;
-            CacheOptions.G = false;
+            CacheOptions.ContinueLastRun = false;
         }
     }
 }

@@ -1,7 +1,0 @@
-namespace Tool.Common
-{
-    /// <summary>
-    /// 比较用的键值对
-    /// </summary>
-    internal record w<TA, TB>(TA A, TB B);
-}
