@@ -46,8 +46,7 @@ namespace Tool.Common
                 }
                 sb.Append(segments[i]);
             }
-            s = sb.ToString();
-            return s;
+            return sb.ToString();
         }
 
         internal static void LoadSeparatorConfig(ProcessingInput input)

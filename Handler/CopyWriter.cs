@@ -63,10 +63,10 @@ namespace Tool.Handler
         
         internal static List<D6> Page(ParseResult dataModel, Action<ProgressMessage> report)
         {
-            // This is a left anti-join. It keeps only pages of custom type 1 whose ObjectUrl does
+            // This is a left anti-join. It keeps only pages of kind FileKind.Paa whose ObjectUrl does
             // not also appear in the Files list, so a URL saved as a plain file is never also
             // rewritten as a page.
-            List<D6> list = (from a in dataModel.Pages join b in dataModel.Files on a.ObjectUrl equals b.ObjectUrl into temp where !temp.Any() && a.FileCustomType == 1 select a).ToList();
+            List<D6> list = (from a in dataModel.Pages join b in dataModel.Files on a.ObjectUrl equals b.ObjectUrl into temp where !temp.Any() && a.FileCustomType == (int)FileKind.Paa select a).ToList();
             int c = Common.Ns.R * (Common.Ns.E + Common.Ns.T) * (Common.Ns.Q + Common.Ns.O); //基数
             // This cap applies when the page count exceeds the computed base, or when too many
             // pages lie deeper than the depth limit. It then keeps at most c pages, all within the
