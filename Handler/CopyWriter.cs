@@ -54,11 +54,11 @@ namespace Tool.Handler
             // These are the degrees of parallelism per resource type. Pages get 3 workers, style
             // sheets and scripts get 8, and plain file copies get 15. Pages are the heaviest step
             // because each one is parsed and rewritten through many passes.
-            int n = 15;
-            if (typeEnum == ObjectType.Page) n = 3;
-            else if (typeEnum == ObjectType.Link || typeEnum == ObjectType.Script) n = 8;
+            int workers = 15;
+            if (typeEnum == ObjectType.Page) workers = 3;
+            else if (typeEnum == ObjectType.Link || typeEnum == ObjectType.Script) workers = 8;
             
-            list.RunTaskLimited(n, (id, item) => action?.Invoke(item), new DwrUtility.TaskExt.TaskMessage<T> { Processed = (id, item, s, t) => Common.Obe.Report(report, $"{Common.Qk.Ug}{name}: {s}-{t}/{list.Count} -- {item.FilePath}{item.FileName}") });
+            list.RunTaskLimited(workers, (id, item) => action?.Invoke(item), new DwrUtility.TaskExt.TaskMessage<T> { Processed = (id, item, s, t) => Common.Obe.Report(report, $"{Common.Qk.Ug}{name}: {s}-{t}/{list.Count} -- {item.FilePath}{item.FileName}") });
         }
         
         internal static List<D6> Page(ParseResult dataModel, Action<ProgressMessage> report)
@@ -92,12 +92,12 @@ namespace Tool.Handler
 
             // SkipExisting may remove pages whose output already exists. Only the remaining pages are
             // rewritten, but the dictionary used for link resolution still covers all of them.
-            List<D6> list1 = SkipExisting(list, report);
+            List<D6> toWrite = SkipExisting(list, report);
 
             // A single MatchedLinkWriter instance is shared by every page worker, so MatchLink runs
             // concurrently on it.
             MatchedLinkWriter linkWriter = new(dataModel.Maps);
-            WriteAll(list1, ObjectType.Page, (item) =>
+            WriteAll(toWrite, ObjectType.Page, (item) =>
             {
                 PageWriter.Write(dataModel.Maps, item, linkWriter);
             }, report);
@@ -179,13 +179,13 @@ namespace Tool.Handler
         {
             if (string.IsNullOrWhiteSpace(content)) content = "";
             if (string.IsNullOrWhiteSpace(obj.FileName)) return;
-            string p = Common.SavePaths.GetSaveDirPath() + obj.FilePath;
-            Common.Obe.CreateDirectory(p);
+            string dir = Common.SavePaths.GetSaveDirPath() + obj.FilePath;
+            Common.Obe.CreateDirectory(dir);
             // A failed write is retried once after 200 ms, which covers a file briefly held by
             // another process. A second failure is only logged by TryWrite and is otherwise ignored.
-            if (TryWrite(p + obj.FileName, content)) return;
+            if (TryWrite(dir + obj.FileName, content)) return;
             System.Threading.Thread.Sleep(200);
-            TryWrite(p + obj.FileName, content);
+            TryWrite(dir + obj.FileName, content);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace Tool.Handler
         /// files at the same time. Failures are logged and reported as false instead of being
         /// thrown.
         /// </summary>
-        private static bool TryWrite(string p, string c)
+        private static bool TryWrite(string path, string content)
         {
             lock (WriteLock)
             {
@@ -201,12 +201,12 @@ namespace Tool.Handler
                 {
                     // Every text output uses the encoding configured on the request model. This
                     // must stay consistent with the charset that PageWriter.Write writes into each page.
-                    System.IO.File.WriteAllText(p, c, Common.AppState.RequestModel.FileEncoding);
+                    System.IO.File.WriteAllText(path, content, Common.AppState.RequestModel.FileEncoding);
                     return true;
                 }
                 catch (Exception)
                 {
-                    Common.Logger.Log($@"写入文件失败: {p}");
+                    Common.Logger.Log($@"写入文件失败: {path}");
                     return false;
                 }
             }
@@ -221,8 +221,8 @@ namespace Tool.Handler
         {
             try
             {
-                string p = Common.RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
-                if (!System.IO.File.Exists(p)) return;
+                string source = Common.RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
+                if (!System.IO.File.Exists(source)) return;
                 if (string.IsNullOrWhiteSpace(obj.FileName)) return;
 
                 string dir = Common.SavePaths.GetSaveDirPath() + obj.FilePath;
@@ -238,13 +238,13 @@ namespace Tool.Handler
                         Common.Obe.IsEqual(obj.FileExtensionName, ".js") ||
                         Common.Obe.IsEqual(obj.FileExtensionName, ".json"))
                     {
-                        string x = p.ReadText();
-                        if (!x.IsWhiteSpace())
+                        string text = source.ReadText();
+                        if (!text.IsWhiteSpace())
                         {
-                            x = Common.ZipMode.ToRootRelative(x);
-                            if (TryWrite(dir + obj.FileName, x)) return;
+                            text = Common.ZipMode.ToRootRelative(text);
+                            if (TryWrite(dir + obj.FileName, text)) return;
                             System.Threading.Thread.Sleep(200);
-                            TryWrite(dir + obj.FileName, x);
+                            TryWrite(dir + obj.FileName, text);
 
                             return;
                         }
@@ -253,7 +253,7 @@ namespace Tool.Handler
 
                 // The copy overwrites any existing target, which matters when SkipExisting filtering is
                 // off.
-                System.IO.File.Copy(p, dir + obj.FileName, true);
+                System.IO.File.Copy(source, dir + obj.FileName, true);
             }
             catch (Exception) { }
         }
@@ -267,22 +267,22 @@ namespace Tool.Handler
         {
             try
             {
-                string p = Common.RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
-                if (!System.IO.File.Exists(p)) return;
+                string source = Common.RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
+                if (!System.IO.File.Exists(source)) return;
 
                 if (string.IsNullOrWhiteSpace(obj.FileName)) return;
 
                 string dir = Common.SavePaths.GetSaveDirPath() + obj.FilePath;
                 Common.Obe.CreateDirectory(dir);
 
-                string html = Common.FileTextReader.ReadAllTextDetected(p, System.Text.Encoding.UTF8);
-                if (string.IsNullOrWhiteSpace(html)) html = "";
+                string text = Common.FileTextReader.ReadAllTextDetected(source, System.Text.Encoding.UTF8);
+                if (string.IsNullOrWhiteSpace(text)) text = "";
 
                 // Each replacement goes through AddMap, which records it in mum. The final
                 // Aggregate applies the recorded pairs after SourceMapComments and ZipMode have run.
                 List<MapEntry> mum = [];
 
-                ScriptStrings model = Parse.ScriptParser.GetStrings(html);
+                ScriptStrings model = Parse.ScriptParser.GetStrings(text);
                 if (model?.Js != null && model.Js.Count > 0)
                 {
                     foreach (string item in model.Js)
@@ -290,11 +290,11 @@ namespace Tool.Handler
                         // link - >local
                         if (dict.ScriptLinks.TryGetValue(item, out ScriptLink? resource) && resource != null)
                         {
-                            string s = Common.Obe.AddMap(resource.Path, mum);
+                            string placeholder = Common.Obe.AddMap(resource.Path, mum);
                             // This is a plain, case-sensitive string Replace. It changes every
                             // occurrence of the URL anywhere in the script, not only the one that
                             // was parsed.
-                            html = html.Replace(item, s);
+                            text = text.Replace(item, placeholder);
                         }
                     }
                 }
@@ -308,8 +308,8 @@ namespace Tool.Handler
                         {
                             if (resource != null)
                             {
-                                string a = Common.Obe.AddMap(resource.Path, mum);
-                                html = html.Replace(item, a);
+                                string placeholder = Common.Obe.AddMap(resource.Path, mum);
+                                text = text.Replace(item, placeholder);
                             }
                         }
                     }
@@ -324,8 +324,8 @@ namespace Tool.Handler
                         {
                             if (resource != null)
                             {
-                                string s = Common.Obe.AddMap(resource.Path, mum);
-                                html = html.Replace(item, s);
+                                string placeholder = Common.Obe.AddMap(resource.Path, mum);
+                                text = text.Replace(item, placeholder);
                             }
                         }
                     }
@@ -338,27 +338,27 @@ namespace Tool.Handler
                         // Page links inside a script are resolved only against Dpage entries
                         // recorded for this exact script URL. A link that matches a different
                         // script is left unchanged.
-                        ScriptLink? firstOrDefault = dataModel.ScriptPageLinks.Find(p => Common.Obe.IsEqual(p.Link, item) && Common.Obe.IsEqual(p.JsUrl, obj.ObjectUrl));
-                        if (firstOrDefault != null)
+                        ScriptLink? pageLink = dataModel.ScriptPageLinks.Find(p => Common.Obe.IsEqual(p.Link, item) && Common.Obe.IsEqual(p.JsUrl, obj.ObjectUrl));
+                        if (pageLink != null)
                         {
-                            string s = Common.Obe.AddMap(firstOrDefault.Path, mum);
-                            html = html.Replace(item, s);
+                            string placeholder = Common.Obe.AddMap(pageLink.Path, mum);
+                            text = text.Replace(item, placeholder);
                         }
                     }
                 }
 
-                html = Common.SourceMapComments.Remove(html);
+                text = Common.SourceMapComments.Remove(text);
 
-                if (Common.ZipMode.IsOn) html = Common.ZipMode.ToRootRelative(html);
+                if (Common.ZipMode.IsOn) text = Common.ZipMode.ToRootRelative(text);
 
                 // The recorded pairs are applied last, after the other transforms, so those
                 // transforms never see the mapped text that AddMap left behind.
                 if (mum.Count > 0)
-                    html = mum.Aggregate(html, (current, item) => current.Replace(item.Placeholder, item.Value));
+                    text = mum.Aggregate(text, (current, item) => current.Replace(item.Placeholder, item.Value));
 
-                if (TryWrite(dir + obj.FileName, html)) return;
+                if (TryWrite(dir + obj.FileName, text)) return;
                 System.Threading.Thread.Sleep(200);
-                TryWrite(dir + obj.FileName, html);
+                TryWrite(dir + obj.FileName, text);
             }
             catch (Exception) { }
         }
@@ -377,11 +377,11 @@ namespace Tool.Handler
                 // end.
                 string html = Common.Obe.ReadHtmlSheet(obj);
 
-                string? encode = DwrRestSharp.HtmlSheet.HtmlSheetExtension.GetEncodingByHtml(html);
+                string? charset = DwrRestSharp.HtmlSheet.HtmlSheetExtension.GetEncodingByHtml(html);
                 // The page's declared charset is replaced when it is missing or differs from the
                 // configured output encoding, so the meta tag matches the encoding TryWrite actually
                 // writes.
-                if (encode == null || !Common.Obe.IsEqual(encode, Common.AppState.RequestModel.FileEncodingName)) html = DwrRestSharp.HtmlSheet.HtmlSheetExtension.ReplateHtmlCharsetEncoding(html, Common.AppState.RequestModel.FileEncodingName);
+                if (charset == null || !Common.Obe.IsEqual(charset, Common.AppState.RequestModel.FileEncodingName)) html = DwrRestSharp.HtmlSheet.HtmlSheetExtension.ReplateHtmlCharsetEncoding(html, Common.AppState.RequestModel.FileEncodingName);
 
                 html = Common.RegexFilter.RemoveExcluded(html);
                 html = Common.Dcd.A(html);
@@ -404,12 +404,12 @@ namespace Tool.Handler
                 DeletePreLink(ref doc);
 
                 // 检查link类型的超链接
-                bool md5 = false;
-                // md5 becomes true if any link or script attribute matched Common.IntegrityAttributes.Has. In that
+                bool hasIntegrity = false;
+                // hasIntegrity becomes true if any link or script attribute matched Common.IntegrityAttributes.Has. In that
                 // case Common.IntegrityAttributes.Remove is applied to the whole page later.
-                if (ReplaceLinkUrlModel(dict, obj, ref doc, html, mum, ref ml)) md5 = true;
+                if (ReplaceLinkUrlModel(dict, obj, ref doc, html, mum, ref ml)) hasIntegrity = true;
 
-                if (ReplaceScriptUrlModel(dict, obj, ref doc, html, mum, ref ml)) md5 = true;
+                if (ReplaceScriptUrlModel(dict, obj, ref doc, html, mum, ref ml)) hasIntegrity = true;
 
                 // 2、检查image中的超链接
                 ReplacePictureUrlModel(dict, obj, ref doc, html, mum, ref ml);
@@ -432,13 +432,13 @@ namespace Tool.Handler
 
                 // The style pass runs on the serialised text and returns a MappedText that carries both
                 // the html and the accumulated map entries. ReplaceBack needs both.
-                Models.MappedText p = ReplaceCssDocUrlModel(dict, obj, doc, mum, docH);
+                Models.MappedText mapped = ReplaceCssDocUrlModel(dict, obj, doc, mum, docH);
 
-                string html1 = p.Html;
+                string html1 = mapped.Html;
 
                 #region Replace JS Common
 
-                if (md5) html1 = Common.IntegrityAttributes.Remove(html1);
+                if (hasIntegrity) html1 = Common.IntegrityAttributes.Remove(html1);
 
                 #endregion
 
@@ -463,9 +463,9 @@ namespace Tool.Handler
 
                 // Html is written back into p before ReplaceBack, so the restored text includes
                 // every transform made after the style pass.
-                p.Html = html1;
+                mapped.Html = html1;
 
-                html1 = Common.Obe.ReplaceBack(p);
+                html1 = Common.Obe.ReplaceBack(mapped);
 
                 html1 = Common.RandomWordAppender.AppendRandomWords(html1);
 
@@ -513,10 +513,10 @@ namespace Tool.Handler
                     }
                 }
                 // 1、检查page类型的超链接
-                List<D7> a = Parse.PageParser.GetHyperLinkUrl(true, new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, false, false, true);
+                List<D7> links = Parse.PageParser.GetHyperLinkUrl(true, new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, false, false, true);
                 // Only type 1 links are rewritten here. Type 2 links are collected into ml and
                 // left for linkWriter.MatchLink to handle after serialisation.
-                foreach (D7 item in a.Where(p => p.PageType == 1).ToList())
+                foreach (D7 item in links.Where(p => p.PageType == 1).ToList())
                 {
                     // Values that IsNotLink recognises are left exactly as they are.
                     if (Common.Obe.IsNotLink(item.HtmlAttribute.Value)) continue;
@@ -528,14 +528,14 @@ namespace Tool.Handler
                         if (item.IsReplace)
                         {
                             string pageHyperLinkToUrl = item.PageHyperLinkToUrl;
-                            if (dict.PagesByUrl.TryGetValue(pageHyperLinkToUrl, out string? fl))
+                            if (dict.PagesByUrl.TryGetValue(pageHyperLinkToUrl, out string? savedPath))
                             {
                                 // The suffix taken from the original link (via GetFragment) is reattached
                                 // to the relative path, so it survives the rewrite.
                                 string suffix = Common.SavePaths.GetFragment(item.PageHyperLink);
 
-                                string ll = Common.Obe.RelativePath(obj.FilePath + obj.FileName, fl) + suffix;
-                                item.HtmlAttribute.Value = Common.Obe.AddMap(item.HtmlAttribute.Value.Replace(item.PageHyperLink, ll), mum);
+                                string relative = Common.Obe.RelativePath(obj.FilePath + obj.FileName, savedPath) + suffix;
+                                item.HtmlAttribute.Value = Common.Obe.AddMap(item.HtmlAttribute.Value.Replace(item.PageHyperLink, relative), mum);
 
                                 continue;
                             }
@@ -546,11 +546,11 @@ namespace Tool.Handler
                         else
                         {
                             string pageHyperLinkToUrl = item.PageHyperLinkToUrl;
-                            if (dict.PagesByUrl.TryGetValue(pageHyperLinkToUrl, out string? fl))
+                            if (dict.PagesByUrl.TryGetValue(pageHyperLinkToUrl, out string? savedPath))
                             {
                                 string suffix = Common.SavePaths.GetFragment(item.HtmlAttribute.Value);
 
-                                item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, fl) + suffix, mum);
+                                item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, savedPath) + suffix, mum);
                                 continue;
                             }
                             Uri? uri = null;
@@ -579,15 +579,15 @@ namespace Tool.Handler
                                         // value swapped to Zz.Dx.
                                         if (Gv.A19 && isR)
                                         {
-                                            HtmlAgilityPack.HtmlAttributeCollection? de = item.HtmlAttribute?.OwnerNode?.Attributes;
-                                            if (de != null)
+                                            HtmlAgilityPack.HtmlAttributeCollection? attributes = item.HtmlAttribute?.OwnerNode?.Attributes;
+                                            if (attributes != null)
                                             {
-                                                foreach (HtmlAgilityPack.HtmlAttribute item1 in de)
+                                                foreach (HtmlAgilityPack.HtmlAttribute attribute in attributes)
                                                 {
-                                                    if (Common.Obe.IsEqual(item1.Name, Common.Zz.Oj) &&
-                                                        Common.Obe.IsEqual(item1.Value, Common.Zz.Oo))
+                                                    if (Common.Obe.IsEqual(attribute.Name, Common.Zz.Oj) &&
+                                                        Common.Obe.IsEqual(attribute.Value, Common.Zz.Oo))
                                                     {
-                                                        item1.Value = Common.Zz.Dx;
+                                                        attribute.Value = Common.Zz.Dx;
                                                     }
                                                 }
                                             }
@@ -600,48 +600,48 @@ namespace Tool.Handler
                     catch (Exception) { }
                 }
                 // 生成page对象
-                ml.Page.AddRange(a.Where(p => p.PageType == 2).ToList());
+                ml.Page.AddRange(links.Where(p => p.PageType == 2).ToList());
             }
 
             private static bool ReplaceLinkUrlModel(UrlMaps dict, D6 obj, ref HtmlAgilityPack.HtmlDocument doc, string html, List<MapEntry> mum, ref MatchedLinks ml)
             {
-                ParseResult dm = new();
-                Parse.PageParser.GetLinkUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm);
+                ParseResult found = new();
+                Parse.PageParser.GetLinkUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found);
                 // Type 1 links are rewritten in the attribute, type 2 links inside the node's
                 // inner text, and type 3 links are deferred to ml for MatchLink.
-                List<D8> l = dm.SheetLinks.Where(p => p.LinkType == 1).ToList();
-                bool md5 = false;
-                l.ForEach(item =>
+                List<D8> attributeLinks = found.SheetLinks.Where(p => p.LinkType == 1).ToList();
+                bool hasIntegrity = false;
+                attributeLinks.ForEach(item =>
                 {
-                    if (Common.IntegrityAttributes.Has(item.HtmlAttribute)) md5 = true;
+                    if (Common.IntegrityAttributes.Has(item.HtmlAttribute)) hasIntegrity = true;
                     try
                     {
                         string link = item.LinkUrl;
                         // A style sheet entry wins over a page entry for the same URL. An
                         // unresolved URL falls back to its absolute form.
-                        if (dict.SheetsByUrl.TryGetValue(link, out D9? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.SheetsByUrl.TryGetValue(link, out D9? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName), mum);
+                            item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName), mum);
                             return;
                         }
-                        if (dict.PagesByUrl.TryGetValue(link, out string? ll))
+                        if (dict.PagesByUrl.TryGetValue(link, out string? pagePath))
                         {
-                            item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, ll), mum);
+                            item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, pagePath), mum);
                             return;
                         }
                         item.HtmlAttribute.Value = Common.Obe.AddMap(link, mum);
                     }
                     catch (Exception) { }
                 });
-                dm.SheetLinks.Where(p => p.LinkType == 2).ToList().ForEach(item =>
+                found.SheetLinks.Where(p => p.LinkType == 2).ToList().ForEach(item =>
                 {
                     try
                     {
                         string link = item.LinkUrl;
-                        if (dict.SheetsByUrl.TryGetValue(link, out D9? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.SheetsByUrl.TryGetValue(link, out D9? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string j = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
-                            item.HtmlNode.InnerHtml = Common.Obe.AddMap(item.HtmlNode.InnerHtml.Replace(item.LinkHref, j), mum);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
+                            item.HtmlNode.InnerHtml = Common.Obe.AddMap(item.HtmlNode.InnerHtml.Replace(item.LinkHref, newLink), mum);
                             return;
                         }
                         // The inner text of the node is replaced, which affects every occurrence
@@ -651,28 +651,28 @@ namespace Tool.Handler
                     catch (Exception) { }
                 });
 
-                ml.Link.AddRange(dm.SheetLinks.Where(p => p.LinkType == 3).ToList());
+                ml.Link.AddRange(found.SheetLinks.Where(p => p.LinkType == 3).ToList());
 
-                return md5;
+                return hasIntegrity;
             }
 
             private static bool ReplaceScriptUrlModel(UrlMaps dict, D6 obj, ref HtmlAgilityPack.HtmlDocument doc, string html, List<MapEntry> mum, ref MatchedLinks ml)
             {
-                ParseResult dm = new();
-                Parse.PageParser.GetScriptUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm);
-                List<D10> l = dm.ScriptLinks.Where(p => p.ScriptType == 1).ToList();
-                bool md5 = false;
-                l.ForEach(item =>
+                ParseResult found = new();
+                Parse.PageParser.GetScriptUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found);
+                List<D10> attributeLinks = found.ScriptLinks.Where(p => p.ScriptType == 1).ToList();
+                bool hasIntegrity = false;
+                attributeLinks.ForEach(item =>
                 {
-                    if (Common.IntegrityAttributes.Has(item.HtmlAttribute)) md5 = true;
+                    if (Common.IntegrityAttributes.Has(item.HtmlAttribute)) hasIntegrity = true;
                     try
                     {
                         if (item.IsReplace)
                         {
                             string url = item.ScriptUrl;
-                            if (dict.ScriptsByUrl.TryGetValue(url, out D11? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.ScriptsByUrl.TryGetValue(url, out D11? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 item.HtmlAttribute.Value = Common.Obe.AddMap(item.HtmlAttribute.Value.Replace(item.ScriptHref, newLink), mum);
                             }
                             else
@@ -683,9 +683,9 @@ namespace Tool.Handler
                         else
                         {
                             string url = item.ScriptUrl;
-                            if (dict.ScriptsByUrl.TryGetValue(url, out D11? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.ScriptsByUrl.TryGetValue(url, out D11? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName), mum);
+                                item.HtmlAttribute.Value = Common.Obe.AddMap(Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName), mum);
                             }
                             else
                             {
@@ -695,14 +695,14 @@ namespace Tool.Handler
                     }
                     catch (Exception) { }
                 });
-                dm.ScriptLinks.Where(p => p.ScriptType == 2).ToList().ForEach(item =>
+                found.ScriptLinks.Where(p => p.ScriptType == 2).ToList().ForEach(item =>
                 {
                     try
                     {
                         string url = item.ScriptUrl;
-                        if (dict.ScriptsByUrl.TryGetValue(url, out D11? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.ScriptsByUrl.TryGetValue(url, out D11? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                             // Unlike the other passes, this inner-text replacement is not recorded
                             // through AddMap. An unresolved URL leaves the text untouched.
                             item.HtmlNode.InnerHtml = item.HtmlNode.InnerHtml.Replace(item.ScriptHref, newLink);
@@ -711,26 +711,26 @@ namespace Tool.Handler
                     catch (Exception) { }
                 });
 
-                ml.Script.AddRange(dm.ScriptLinks.Where(p => p.ScriptType == 3).ToList());
+                ml.Script.AddRange(found.ScriptLinks.Where(p => p.ScriptType == 3).ToList());
 
-                return md5;
+                return hasIntegrity;
             }
 
             private static void ReplacePictureUrlModel(UrlMaps dict, D6 obj, ref HtmlAgilityPack.HtmlDocument doc, string html, List<MapEntry> mum, ref MatchedLinks ml)
             {
-                ParseResult dm = new();
-                Parse.PageParser.GetPictureUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm);
-                List<D16> l = dm.PictureLinks.Where(p => p.PicutureType == 1).ToList();
-                l.ForEach(item =>
+                ParseResult found = new();
+                Parse.PageParser.GetPictureUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found);
+                List<D16> attributeLinks = found.PictureLinks.Where(p => p.PicutureType == 1).ToList();
+                attributeLinks.ForEach(item =>
                 {
                     try
                     {
                         if (item.IsReplace)
                         {
                             string pictureUrl = item.PictureUrl;
-                            if (dict.PicturesByUrl.TryGetValue(pictureUrl, out D17? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.PicturesByUrl.TryGetValue(pictureUrl, out D17? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 item.HtmlAttribute.Value = Common.Obe.AddMap(item.HtmlAttribute.Value.Replace(item.PictureHref, newLink), mum);
                             }
                             else
@@ -741,9 +741,9 @@ namespace Tool.Handler
                         else
                         {
                             string pictureUrl = item.PictureUrl;
-                            if (dict.PicturesByUrl.TryGetValue(pictureUrl, out D17? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.PicturesByUrl.TryGetValue(pictureUrl, out D17? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 item.HtmlAttribute.Value = Common.Obe.AddMap(newLink, mum);
                             }
                             else
@@ -755,22 +755,22 @@ namespace Tool.Handler
                     catch (Exception) { }
                 });
 
-                ml.Picture.AddRange(dm.PictureLinks.Where(p => p.PicutureType == 3).ToList());
+                ml.Picture.AddRange(found.PictureLinks.Where(p => p.PicutureType == 3).ToList());
             }
 
             private static void ReplacePictureSrcsetUrlModel(UrlMaps dict, D6 obj, ref HtmlAgilityPack.HtmlDocument doc, List<MapEntry> mum)
             {
-                ParseResult dm = new();
-                Parse.PageParser.GetPictureUrlSrcset(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm);
-                List<D16> l = dm.PictureLinks.Where(p => p.PicutureType == 1).ToList();
-                l.ForEach(item =>
+                ParseResult found = new();
+                Parse.PageParser.GetPictureUrlSrcset(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found);
+                List<D16> attributeLinks = found.PictureLinks.Where(p => p.PicutureType == 1).ToList();
+                attributeLinks.ForEach(item =>
                 {
                     try
                     {
                         string link = item.PictureUrl;
-                        if (dict.PicturesByUrl.TryGetValue(link, out D17? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.PicturesByUrl.TryGetValue(link, out D17? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                             item.HtmlAttribute.Value = Common.Obe.AddMap(newLink, mum);
                             return;
                         }
@@ -778,25 +778,25 @@ namespace Tool.Handler
                     }
                     catch (Exception) { }
                 });
-                List<D16> l1 = dm.PictureLinks.Where(p => p.PicutureType == 2).ToList();
+                List<D16> srcsetLinks = found.PictureLinks.Where(p => p.PicutureType == 2).ToList();
                 // Srcset-style values hold several URLs. Attributes are grouped by identical
                 // value, each distinct href is replaced once in that shared string, and the result
                 // is then assigned to every attribute in the group.
-                foreach (string item1 in l1.Select(p => p.HtmlAttribute.Value).Distinct().ToList())
+                foreach (string value in srcsetLinks.Select(p => p.HtmlAttribute.Value).Distinct().ToList())
                 {
                     try
                     {
-                        List<D16> q2 = l1.Where(p => Common.Obe.IsEqual(p.HtmlAttribute.Value, item1)).ToList();
-                        string replace = item1;
+                        List<D16> sameValue = srcsetLinks.Where(p => Common.Obe.IsEqual(p.HtmlAttribute.Value, value)).ToList();
+                        string replace = value;
                         // Duplicate hrefs are removed case-insensitively, so the same URL is not
                         // replaced twice. Replacing it twice could rewrite text that is already
                         // local.
-                        foreach (D16 item in q2.ToDist((p, q) => string.Equals(p.PictureHref, q.PictureHref, StringComparison.OrdinalIgnoreCase)).ToList())
+                        foreach (D16 item in sameValue.ToDist((p, q) => string.Equals(p.PictureHref, q.PictureHref, StringComparison.OrdinalIgnoreCase)).ToList())
                         {
                             string link = item.PictureUrl;
-                            if (dict.PicturesByUrl.TryGetValue(link, out D17? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.PicturesByUrl.TryGetValue(link, out D17? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 replace = replace.Replace(item.PictureHref, newLink);
                             }
                             else
@@ -805,7 +805,7 @@ namespace Tool.Handler
                             }
                         }
 
-                        q2.ForEach(p =>
+                        sameValue.ForEach(p =>
                         {
                             p.HtmlAttribute.Value = Common.Obe.AddMap(replace, mum);
                         });
@@ -816,16 +816,16 @@ namespace Tool.Handler
 
             private static void ReplaceFlashUrlModel(UrlMaps dict, D6 obj, ref HtmlAgilityPack.HtmlDocument doc, List<MapEntry> mum)
             {
-                ParseResult dm = new();
-                Parse.PageParser.GetFlashUrl(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm);
-                dm.FlashLinks.ForEach(item =>
+                ParseResult found = new();
+                Parse.PageParser.GetFlashUrl(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found);
+                found.FlashLinks.ForEach(item =>
                 {
                     try
                     {
                         string url = item.FlashUrl;
-                        if (dict.FlashesByUrl.TryGetValue(url, out D15? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.FlashesByUrl.TryGetValue(url, out D15? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                             item.HtmlAttribute.Value = Common.Obe.AddMap(newLink, mum);
                             return;
                         }
@@ -837,29 +837,29 @@ namespace Tool.Handler
 
             private static void ReplaceFileUrlModel(D6 obj, ref HtmlAgilityPack.HtmlDocument doc, string html, ref MatchedLinks ml)
             {
-                ParseResult dm = new();
-                Parse.PageParser.GetFileUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm);
+                ParseResult found = new();
+                Parse.PageParser.GetFileUrl(new() { Doc = doc, Html = html, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found);
                 // File links are only collected here. This assignment replaces ml.File rather than
                 // appending to it.
-                ml.File = dm.FileLinks.Where(p => p.FileType == 1).ToList();
+                ml.File = found.FileLinks.Where(p => p.FileType == 1).ToList();
             }
 
             private static Models.MappedText ReplaceCssDocUrlModel(UrlMaps dict, D6 obj, HtmlAgilityPack.HtmlDocument doc, List<MapEntry> mum, string html)
             {
                 List<CssReplacement> reps = [];
-                ParseResult dm = new();
-                Parse.PageParser.GetCssDocUrl(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref dm, Common.ThemeSettingsHolder.DisplayOptions);
+                ParseResult found = new();
+                Parse.PageParser.GetCssDocUrl(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, ResUri = obj.ResUrl.ToBothUri(obj.ObjectUrl) }, ref found, Common.ThemeSettingsHolder.DisplayOptions);
                 // Hrefs of 4 characters or fewer are skipped. The rest are sorted longest first,
                 // so a short href that is a prefix of a longer one cannot corrupt the longer one
                 // when the text is replaced.
-                foreach (D12 item in dm.BgImgLinks.Where(p => p.BgImgHref.Length > 4).OrderByDescending(p => p.BgImgHref.Length).ToList())
+                foreach (D12 item in found.BgImgLinks.Where(p => p.BgImgHref.Length > 4).OrderByDescending(p => p.BgImgHref.Length).ToList())
                 {
                     try
                     {
                         string link = item.BgImgUrl;
-                        if (dict.BgImgsByUrl.TryGetValue(link, out D13? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.BgImgsByUrl.TryGetValue(link, out D13? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                             reps.Add(new CssReplacement(item.BgImgHref, newLink, item.PageGuid, CssLinkType.BgImg));
                         }
                         else
@@ -869,14 +869,14 @@ namespace Tool.Handler
                     }
                     catch (Exception) { }
                 }
-                foreach (D18 item in dm.FontLinks)
+                foreach (D18 item in found.FontLinks)
                 {
                     try
                     {
                         string link = item.FontUrl;
-                        if (dict.FontsByUrl.TryGetValue(link, out D19? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.FontsByUrl.TryGetValue(link, out D19? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                             reps.Add(new CssReplacement(item.FontHref, newLink, item.PageGuid, CssLinkType.Font));
                         }
                         else
@@ -886,14 +886,14 @@ namespace Tool.Handler
                     }
                     catch (Exception) { }
                 }
-                foreach (D8 item in dm.SheetLinks)
+                foreach (D8 item in found.SheetLinks)
                 {
                     try
                     {
                         string link = item.LinkUrl;
-                        if (dict.SheetsByUrl.TryGetValue(link, out D9? l0) && l0?.FilePath != null && l0.FileName != null)
+                        if (dict.SheetsByUrl.TryGetValue(link, out D9? saved) && saved?.FilePath != null && saved.FileName != null)
                         {
-                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                            string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                             reps.Add(new CssReplacement(item.LinkHref, newLink, item.PageGuid, CssLinkType.Css));
                         }
                         else
@@ -903,11 +903,11 @@ namespace Tool.Handler
                     }
                     catch (Exception) { }
                 }
-                Models.MappedText? i = Common.Obe.ReplaceLinkCss(html, reps);
+                Models.MappedText? mapped = Common.Obe.ReplaceLinkCss(html, reps);
                 // Map entries from the DOM passes are appended to the ones made here, so a single
                 // ReplaceBack can restore both sets.
-                i?.Entries?.AddRange(mum);
-                return i;
+                mapped?.Entries?.AddRange(mum);
+                return mapped;
             }
 
             #endregion
@@ -931,17 +931,17 @@ namespace Tool.Handler
                 if (!string.IsNullOrWhiteSpace(html))
                 {
                     ExCSS.Stylesheet doc = Common.Obe.AsStyleSheet(html);
-                    ParseResult dm = new();
-                    Parse.CssLinkParser.GetUrls(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, Uri = Common.Obe.ToUri(obj.ObjectUrl) }, ref dm, Common.ThemeSettingsHolder.DisplayOptions);
+                    ParseResult found = new();
+                    Parse.CssLinkParser.GetUrls(new() { Doc = doc, Guid = obj.Guid, Url = obj.ObjectUrl, Uri = Common.Obe.ToUri(obj.ObjectUrl) }, ref found, Common.ThemeSettingsHolder.DisplayOptions);
                     List<CssReplacement> reps = [];
-                    dm.BgImgLinks.ForEach(item =>
+                    found.BgImgLinks.ForEach(item =>
                     {
                         try
                         {
                             string link = item.BgImgUrl;
-                            if (dict.BgImgsByUrl.TryGetValue(link, out D13? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.BgImgsByUrl.TryGetValue(link, out D13? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 reps.Add(new CssReplacement(item.BgImgHref, newLink, item.PageGuid, CssLinkType.BgImg));
                             }
                             else
@@ -951,14 +951,14 @@ namespace Tool.Handler
                         }
                         catch (Exception) { }
                     });
-                    dm.FontLinks.ForEach(item =>
+                    found.FontLinks.ForEach(item =>
                     {
                         try
                         {
                             string link = item.FontUrl;
-                            if (dict.FontsByUrl.TryGetValue(link, out D19? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.FontsByUrl.TryGetValue(link, out D19? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 reps.Add(new CssReplacement(item.FontHref, newLink, item.PageGuid, CssLinkType.Font));
                             }
                             else
@@ -968,14 +968,14 @@ namespace Tool.Handler
                         }
                         catch (Exception) { }
                     });
-                    dm.SheetLinks.ForEach(item =>
+                    found.SheetLinks.ForEach(item =>
                     {
                         try
                         {
                             string link = item.LinkUrl;
-                            if (dict.SheetsByUrl.TryGetValue(link, out D9? l0) && l0?.FilePath != null && l0.FileName != null)
+                            if (dict.SheetsByUrl.TryGetValue(link, out D9? saved) && saved?.FilePath != null && saved.FileName != null)
                             {
-                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, l0.FilePath + l0.FileName);
+                                string newLink = Common.Obe.RelativePath(obj.FilePath + obj.FileName, saved.FilePath + saved.FileName);
                                 reps.Add(new CssReplacement(item.LinkHref, newLink, item.PageGuid, CssLinkType.Css));
                             }
                             else

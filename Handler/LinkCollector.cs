@@ -32,7 +32,7 @@ namespace Tool.Handler
                 Obe.Report(report, Bp.Ia);
                 ParsePages(rows, report, downloadOptions);
             }
-            var l = rows.Where(p =>
+            var files = rows.Where(p =>
             {
                 if (p.FileCustomType == (int)FileKind.Sc) return true;
                 if (RunSettings.FileListTakesPictures && p.FileCustomType == (int)FileKind.Sp) return true;
@@ -52,10 +52,10 @@ namespace Tool.Handler
                 IsDown = File.Exists(RunSettings.DownloadRoot + m.Value.TempFilePath + m.Value.TempFileName)
             }).ToList();
 
-            // Adds file URLs that have no entry in l as bare rows with no content type; the left
+            // Adds file URLs that have no entry in files as bare rows with no content type; the left
             // join keeps only the unmatched ones.
-            var r = UrlDb.GetList<D20A>().ToDict(p => p.FileUrl ?? "", p => p).Select(p => p.Value).ToList()
-                .LeftJoin(l, m => m.FileUrl, m => m.ObjectUrl, (p, q) => new { p, q }).Where(m => m.q == null)
+            var listed = UrlDb.GetList<D20A>().ToDict(p => p.FileUrl ?? "", p => p).Select(p => p.Value).ToList()
+                .LeftJoin(files, m => m.FileUrl, m => m.ObjectUrl, (p, q) => new { p, q }).Where(m => m.q == null)
                 .Select(m => new D20
                 {
                     FileUrlGuid = Guid.NewGuid(),
@@ -63,16 +63,16 @@ namespace Tool.Handler
                     ContentType = null,
                     FileExtensionName = null
                 }).ToList();
-            l.AddRange(r);
-            if (l.Count > 0)
+            files.AddRange(listed);
+            if (files.Count > 0)
             {
-                var d = UrlDb.GetList<D20>();
+                var stored = UrlDb.GetList<D20>();
                 // When FileMatchOptions.Comparer equals MatchOptions.IgnoreCase, URLs already stored are matched without regard to
                 // case.
-                var ct = FileMatchOptions.Comparer == MatchOptions.IgnoreCase
-                    ? l.Except(d, p => p.ObjectUrl?.ToLower(), p => p.ObjectUrl?.ToLower()).ToList()
-                    : l.Except(d, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
-                UrlDb.InsertBulk(ct);
+                var newFiles = FileMatchOptions.Comparer == MatchOptions.IgnoreCase
+                    ? files.Except(stored, p => p.ObjectUrl?.ToLower(), p => p.ObjectUrl?.ToLower()).ToList()
+                    : files.Except(stored, p => p.ObjectUrl, p => p.ObjectUrl).ToList();
+                UrlDb.InsertBulk(newFiles);
             }
         }
 
@@ -80,20 +80,20 @@ namespace Tool.Handler
         {
             if (!TempFolder.Exists()) return;
             Obe.Report(report, Tw.Ak);
-            var pl = UrlDb.GetList<D21>().Select(p => p.PageGuid).Distinct().ToList();
+            var parsedGuids = UrlDb.GetList<D21>().Select(p => p.PageGuid).Distinct().ToList();
             // A page counts as done once it has a D21 row, and Store writes those rows only after the
             // batch's results are stored, so a rerun skips finished pages and parses the rest.
-            var pls = rows.Except(pl, p => p.PageGuid, p => p).ToList();
+            var unparsed = rows.Except(parsedGuids, p => p.PageGuid, p => p).ToList();
             // Only Paa pages whose downloaded file still exists under RunSettings.TempRoot are parsed.
-            var pageLists = pls.Where(p => p.FileCustomType == (int)FileKind.Paa && File.Exists(RunSettings.TempRoot + p.TempFilePath + p.TempFileName)).ToList();
+            var pageLists = unparsed.Where(p => p.FileCustomType == (int)FileKind.Paa && File.Exists(RunSettings.TempRoot + p.TempFilePath + p.TempFileName)).ToList();
             Obe.Report(report, Tw.Pm);
             // Holds every page URL being parsed; MergeBatch uses it to drop links, scripts and objects that
             // point at these pages, so pages are not stored again as resources.
-            var dict = pageLists.ToDict(p => p.ObjectUrl, p => string.Empty);
+            var pageUrls = pageLists.ToDict(p => p.ObjectUrl, p => string.Empty);
             // Pages are parsed 500 at a time, and MergeBatch stores each batch before the next one starts.
-            pageLists.ForBatch(500, (pLists, st, et) =>
+            pageLists.ForBatch(500, (batchPages, start, end) =>
             {
-                var rs = pLists.Clone().Select(p => new KeyValue<D60, ParseResult> { Key = p }).ToList();
+                var batch = batchPages.Clone().Select(p => new KeyValue<D60, ParseResult> { Key = p }).ToList();
                 int maxConcurrency = Gv.G ? 50 : 25;
                 int spaceTime = 250;
                 bool isDelay = spaceTime > 0;
@@ -117,101 +117,102 @@ namespace Tool.Handler
                     item.Value = parsed;
                 };
 
-                rs.RunTaskLimitedBatchProcessing(maxConcurrency, spaceTime, isDelay, action, items => MergeBatch(items, dict), new TaskMessage<KeyValue<D60, ParseResult>>
+                batch.RunTaskLimitedBatchProcessing(maxConcurrency, spaceTime, isDelay, action, items => MergeBatch(items, pageUrls), new TaskMessage<KeyValue<D60, ParseResult>>
                 {
-                    Start = () => Obe.Report(report, string.Format(Tw.Li, st, pageLists.Count)),
+                    Start = () => Obe.Report(report, string.Format(Tw.Li, start, pageLists.Count)),
                     Processed = (id, item, s, t) =>
                     {
                         // The offset st turns the in-batch counts into positions within the whole
                         // page list.
-                        Obe.Report(report, string.Format(Tw.At, st + s, st + t, pageLists.Count, item.Key.ObjectUrl));
+                        Obe.Report(report, string.Format(Tw.At, start + s, start + t, pageLists.Count, item.Key.ObjectUrl));
                     }
                 });
             });
             // Runs after all batches, so it sees every link the batches stored.
             CollectStyleSheets(report, downloadOptions);
-            var c10 = MapperHelper.Mapper<D60, D6>(pageLists);
-            UrlDb.InsertBulk(c10);
+            var pages = MapperHelper.Mapper<D60, D6>(pageLists);
+            UrlDb.InsertBulk(pages);
         }
 
         internal static void CollectStyleSheets(Action<ProgressMessage> report, DownloadOptions downloadOptions)
         {
             Obe.Report(report, Tz.Hf);
-            var r1 = UrlDb.GetList<D8>();
-            // rn holds the same objects as r1, which is handed to ReadLinkedSheets as d1.SheetLinks. Updating rn
-            // after ReadLinkedSheets saves whatever it changed on those objects.
-            var rn = r1.Where(p => !p.IsDownload).ToList();
+            var links = UrlDb.GetList<D8>();
+            // unread holds the same objects as links, which is handed to ReadLinkedSheets as
+            // result.SheetLinks. Updating unread after ReadLinkedSheets saves whatever it changed
+            // on those objects.
+            var unread = links.Where(p => !p.IsDownload).ToList();
 
             Obe.Report(report, $"{Tz.Hf}..");
 
-            var r9 = UrlDb.GetList<D9>();
+            var sheets = UrlDb.GetList<D9>();
             Obe.Report(report, $"{Tz.Hf}....");
             // Guids are captured before ReadLinkedSheets so that only rows it added are inserted below.
-            var p1 = r1.Select(p => p.LinkGuid).ToList();
-            var p9 = r9.Select(p => p.LinkUrlGuid).ToList();
+            var linkGuids = links.Select(p => p.LinkGuid).ToList();
+            var sheetGuids = sheets.Select(p => p.LinkUrlGuid).ToList();
 
-            ParseResult d1 = new ParseResult() { SheetLinks = r1, Sheets = r9 };
+            ParseResult result = new ParseResult() { SheetLinks = links, Sheets = sheets };
 
-            CssLinkParser.ReadLinkedSheets(ref d1, HttpReader.GetText, report, (items, type) =>
+            CssLinkParser.ReadLinkedSheets(ref result, HttpReader.GetText, report, (items, type) =>
             {
                 Downloader.Download(items, downloadOptions, report, type);
             }, downloadOptions);
 
-            UrlDb.Updates(rn);
+            UrlDb.Updates(unread);
 
-            var l1 = d1.SheetLinks.Except(p1, p => p.LinkGuid, p => p).ToList();
-            UrlDb.InsertBulk(l1);
-            UrlDb.InsertBulk(d1.BgImgLinks);
-            UrlDb.InsertBulk(d1.FontLinks);
+            var newLinks = result.SheetLinks.Except(linkGuids, p => p.LinkGuid, p => p).ToList();
+            UrlDb.InsertBulk(newLinks);
+            UrlDb.InsertBulk(result.BgImgLinks);
+            UrlDb.InsertBulk(result.FontLinks);
             // Of the new Sheets rows, only Ckb entries are inserted.
-            var l9 = d1.Sheets.Except(p9, p => p.LinkUrlGuid, p => p).Where(p => p.FileCustomType == (int)FileKind.Ckb).ToList();
-            UrlDb.InsertBulk(l9);
-            UrlDb.InsertBulk(d1.BgImgs);
-            UrlDb.InsertBulk(d1.Fonts);
+            var imports = result.Sheets.Except(sheetGuids, p => p.LinkUrlGuid, p => p).Where(p => p.FileCustomType == (int)FileKind.Ckb).ToList();
+            UrlDb.InsertBulk(imports);
+            UrlDb.InsertBulk(result.BgImgs);
+            UrlDb.InsertBulk(result.Fonts);
         }
 
-        private static void MergeBatch(List<KeyValue<D60, ParseResult>> rs, Dictionary<string, string> pages)
+        private static void MergeBatch(List<KeyValue<D60, ParseResult>> batch, Dictionary<string, string> pages)
         {
-            ParseResult c = new ParseResult();
-            List<D21> vs = new List<D21>();
-            foreach (var o in rs)
+            ParseResult merged = new ParseResult();
+            List<D21> parsedPages = new List<D21>();
+            foreach (var item in batch)
             {
-                var r = o.Value;
-                c.PageLinks.AddRange(r.PageLinks);
-                c.Pages.AddRange(r.Pages);
-                var a1 = r.SheetLinks.Where(p => p.LinkUrl != null && !pages.ContainsKey(p.LinkUrl)).ToList();
-                c.SheetLinks.AddRange(a1);
-                var a2 = r.ScriptLinks.Where(p => p.ScriptUrl != null && !pages.ContainsKey(p.ScriptUrl)).ToList();
-                c.ScriptLinks.AddRange(a2);
-                c.BgImgLinks.AddRange(r.BgImgLinks);
-                c.FontLinks.AddRange(r.FontLinks);
-                c.FlashLinks.AddRange(r.FlashLinks);
-                c.FileLinks.AddRange(r.FileLinks);
-                var a12 = r.Sheets.Where(p => p.ObjectUrl != null && !pages.ContainsKey(p.ObjectUrl)).ToList();
-                c.Sheets.AddRange(a12);
-                var a10 = r.Scripts.Where(p => p.ObjectUrl != null && !pages.ContainsKey(p.ObjectUrl)).ToList();
-                c.Scripts.AddRange(a10);
-                c.BgImgs.AddRange(r.BgImgs);
-                c.Fonts.AddRange(r.Fonts);
-                c.Flashes.AddRange(r.Flashes);
-                c.Files.AddRange(r.Files);
+                var parsed = item.Value;
+                merged.PageLinks.AddRange(parsed.PageLinks);
+                merged.Pages.AddRange(parsed.Pages);
+                var sheetLinks = parsed.SheetLinks.Where(p => p.LinkUrl != null && !pages.ContainsKey(p.LinkUrl)).ToList();
+                merged.SheetLinks.AddRange(sheetLinks);
+                var scriptLinks = parsed.ScriptLinks.Where(p => p.ScriptUrl != null && !pages.ContainsKey(p.ScriptUrl)).ToList();
+                merged.ScriptLinks.AddRange(scriptLinks);
+                merged.BgImgLinks.AddRange(parsed.BgImgLinks);
+                merged.FontLinks.AddRange(parsed.FontLinks);
+                merged.FlashLinks.AddRange(parsed.FlashLinks);
+                merged.FileLinks.AddRange(parsed.FileLinks);
+                var sheets = parsed.Sheets.Where(p => p.ObjectUrl != null && !pages.ContainsKey(p.ObjectUrl)).ToList();
+                merged.Sheets.AddRange(sheets);
+                var scripts = parsed.Scripts.Where(p => p.ObjectUrl != null && !pages.ContainsKey(p.ObjectUrl)).ToList();
+                merged.Scripts.AddRange(scripts);
+                merged.BgImgs.AddRange(parsed.BgImgs);
+                merged.Fonts.AddRange(parsed.Fonts);
+                merged.Flashes.AddRange(parsed.Flashes);
+                merged.Files.AddRange(parsed.Files);
                 // PictureLinks and Pictures are kept only for depths that IsDepthAllowed allows.
-                if (IsDepthAllowed(o.Key.Depth))
+                if (IsDepthAllowed(item.Key.Depth))
                 {
-                    c.PictureLinks.AddRange(r.PictureLinks);
-                    c.Pictures.AddRange(r.Pictures);
+                    merged.PictureLinks.AddRange(parsed.PictureLinks);
+                    merged.Pictures.AddRange(parsed.Pictures);
                 }
-                vs.Add(new D21()
+                parsedPages.Add(new D21()
                 {
-                    _id = o.Key._id,
-                    PageGuid = o.Key.PageGuid
+                    _id = item.Key._id,
+                    PageGuid = item.Key.PageGuid
                 });
             }
 
-            Store(c, vs);
+            Store(merged, parsedPages);
         }
 
-        private static void Store(ParseResult model, List<D21> page)
+        private static void Store(ParseResult model, List<D21> parsedPages)
         {
             // In Fc mode only PictureLinks and Pictures are always stored; SheetLinks,
             // BgImgLinks, Sheets and BgImgs are stored only when ImagesTakeBgImgs is set.
@@ -259,58 +260,58 @@ namespace Tool.Handler
 
             // The page markers are written last, so a page is never marked done before its results
             // are stored.
-            UrlDb.InsertBulk(page);
+            UrlDb.InsertBulk(parsedPages);
         }
 
         private static void StoreSheetLinks(List<D8> data)
         {
-            var r = UrlDb.GetList<D8>();
+            var stored = UrlDb.GetList<D8>();
             // Rows whose (href, url) pair is already stored are removed first. ToDict then keeps
             // one row per pair within the batch, so repeats across pages are not inserted twice.
-            var l = data.Except(r, p => new Pair<string, string>(p.LinkHref, p.LinkUrl), p => new Pair<string, string>(p.LinkHref, p.LinkUrl)).ToDict(p => new Pair<string, string>(p.LinkHref, p.LinkUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.LinkHref, p.LinkUrl), p => new Pair<string, string>(p.LinkHref, p.LinkUrl)).ToDict(p => new Pair<string, string>(p.LinkHref, p.LinkUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         private static void StoreScriptLinks(List<D10> data)
         {
-            var r = UrlDb.GetList<D10>();
-            var l = data.Except(r, p => new Pair<string, string>(p.ScriptHref, p.ScriptUrl), p => new Pair<string, string>(p.ScriptHref, p.ScriptUrl)).ToDict(p => new Pair<string, string>(p.ScriptHref, p.ScriptUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var stored = UrlDb.GetList<D10>();
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.ScriptHref, p.ScriptUrl), p => new Pair<string, string>(p.ScriptHref, p.ScriptUrl)).ToDict(p => new Pair<string, string>(p.ScriptHref, p.ScriptUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         private static void StoreBgImgLinks(List<D12> data)
         {
-            var r = UrlDb.GetList<D12>();
-            var l = data.Except(r, p => new Pair<string, string>(p.BgImgHref, p.BgImgUrl), p => new Pair<string, string>(p.BgImgHref, p.BgImgUrl)).ToDict(p => new Pair<string, string>(p.BgImgHref, p.BgImgUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var stored = UrlDb.GetList<D12>();
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.BgImgHref, p.BgImgUrl), p => new Pair<string, string>(p.BgImgHref, p.BgImgUrl)).ToDict(p => new Pair<string, string>(p.BgImgHref, p.BgImgUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         private static void StorePictureLinks(List<D16> data)
         {
-            var r = UrlDb.GetList<D16>();
-            var l = data.Except(r, p => new Pair<string, string>(p.PictureHref, p.PictureUrl), p => new Pair<string, string>(p.PictureHref, p.PictureUrl)).ToDict(p => new Pair<string, string>(p.PictureHref, p.PictureUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var stored = UrlDb.GetList<D16>();
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.PictureHref, p.PictureUrl), p => new Pair<string, string>(p.PictureHref, p.PictureUrl)).ToDict(p => new Pair<string, string>(p.PictureHref, p.PictureUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         private static void StoreFontLinks(List<D18> data)
         {
-            var r = UrlDb.GetList<D18>();
-            var l = data.Except(r, p => new Pair<string, string>(p.FontHref, p.FontUrl), p => new Pair<string, string>(p.FontHref, p.FontUrl)).ToDict(p => new Pair<string, string>(p.FontHref, p.FontUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var stored = UrlDb.GetList<D18>();
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.FontHref, p.FontUrl), p => new Pair<string, string>(p.FontHref, p.FontUrl)).ToDict(p => new Pair<string, string>(p.FontHref, p.FontUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         private static void StoreFlashLinks(List<D14> data)
         {
-            var r = UrlDb.GetList<D14>();
-            var l = data.Except(r, p => new Pair<string, string>(p.FlashHref, p.FlashUrl), p => new Pair<string, string>(p.FlashHref, p.FlashUrl)).ToDict(p => new Pair<string, string>(p.FlashHref, p.FlashUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var stored = UrlDb.GetList<D14>();
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.FlashHref, p.FlashUrl), p => new Pair<string, string>(p.FlashHref, p.FlashUrl)).ToDict(p => new Pair<string, string>(p.FlashHref, p.FlashUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         private static void StoreFileLinks(List<D20A> data)
         {
-            var r = UrlDb.GetList<D20A>();
-            var l = data.Except(r, p => new Pair<string, string>(p.FileHref, p.FileUrl), p => new Pair<string, string>(p.FileHref, p.FileUrl)).ToDict(p => new Pair<string, string>(p.FileHref, p.FileUrl), p => p).Select(p => p.Value).ToList();
-            UrlDb.InsertBulk(l);
+            var stored = UrlDb.GetList<D20A>();
+            var fresh = data.Except(stored, p => new Pair<string, string>(p.FileHref, p.FileUrl), p => new Pair<string, string>(p.FileHref, p.FileUrl)).ToDict(p => new Pair<string, string>(p.FileHref, p.FileUrl), p => p).Select(p => p.Value).ToList();
+            UrlDb.InsertBulk(fresh);
         }
 
         /// <summary>
@@ -319,38 +320,38 @@ namespace Tool.Handler
         /// </summary>
         private static bool IsDepthAllowed(int depth)
         {
-            bool bl = false;
+            bool allowed = false;
             if (null == Gv.A23)
             {
-                bl = true;
+                allowed = true;
             }
             else if (Gv.A23.Value)
             {
-                bl = true;
+                allowed = true;
             }
             else
             {
                 switch (AppState.CurrentInput.J1)
                 {
-                    case 0: bl = true; break;
+                    case 0: allowed = true; break;
                     case 1:
                         {
-                            bl = depth != 1;
+                            allowed = depth != 1;
                             break;
                         }
                     case 2:
                         {
-                            bl = depth == 1;
+                            allowed = depth == 1;
                             break;
                         }
                     case 3:
                         {
-                            bl = false; break;
+                            allowed = false; break;
                         }
                 }
             }
 
-            return bl;
+            return allowed;
         }
     }
 }

@@ -28,14 +28,14 @@ namespace Tool.Parse
 
             // Attribute names are compared lowercase, so a mixed-case attribute on the base tag is
             // still found.
-            HtmlAttribute attributes = node?.Attributes?.FirstOrDefault(attr => attr.Name.ToLower() == Go.Gp);
+            HtmlAttribute attribute = node?.Attributes?.FirstOrDefault(attr => attr.Name.ToLower() == Go.Gp);
 
-            if (attributes?.Value == null || attributes.Value.IsWhiteSpace() || param.ResUri == null)
+            if (attribute?.Value == null || attribute.Value.IsWhiteSpace() || param.ResUri == null)
             {
                 return;
             }
 
-            if (Obe.TryParseUri(param.ResUri, attributes.Value, out Uri baseUrl))
+            if (Obe.TryParseUri(param.ResUri, attribute.Value, out Uri baseUrl))
             {
                 param.BaseUrl = baseUrl;
             }
@@ -155,8 +155,8 @@ namespace Tool.Parse
             {
                 // The match is passed through CleanValue before resolving, but the raw match text is what
                 // gets stored as PageHyperLink.
-                string tmp = match.CleanValue();
-                if (GetToUrl(isAllDomain, param, useExclusion, userInclude, tmp, out string toUrl))
+                string cleaned = match.CleanValue();
+                if (GetToUrl(isAllDomain, param, useExclusion, userInclude, cleaned, out string toUrl))
                 {
                     matchList.Add(new D7
                     {
@@ -182,11 +182,11 @@ namespace Tool.Parse
 
             foreach (HtmlNode node in nodes)
             {
-                HtmlAttribute attributes = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                HtmlAttribute attribute = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
 
-                if (attributes != null)
+                if (attribute != null)
                 {
-                    string href = attributes.Value;
+                    string href = attribute.Value;
                     bool isReplace = false;
 
                     if (!string.IsNullOrWhiteSpace(querySelector.Regex))
@@ -205,13 +205,13 @@ namespace Tool.Parse
                                 // A selector whose regex finds no match skips the node, except
                                 // when the attribute is Go.Gp or Go.Wh. In that case the raw
                                 // attribute value is still used as the link.
-                                if (!attributes.Name.IsEqual(Go.Gp) && !attributes.Name.IsEqual(Go.Wh))
+                                if (!attribute.Name.IsEqual(Go.Gp) && !attribute.Name.IsEqual(Go.Wh))
                                 {
                                     continue;
                                 }
                             }
                         }
-                        catch (Exception) { if (!attributes.Name.IsEqual(Go.Gp) && !attributes.Name.IsEqual(Go.Wh)) { continue; } }
+                        catch (Exception) { if (!attribute.Name.IsEqual(Go.Gp) && !attribute.Name.IsEqual(Go.Wh)) { continue; } }
                     }
 
                     // The prefix filter RunSettings.NonLinkPrefixes applies only to values the regex did not extract. A
@@ -253,7 +253,7 @@ namespace Tool.Parse
                         // rewrite it in place later.
                         if (keepAttribute)
                         {
-                            ha.HtmlAttribute = attributes;
+                            ha.HtmlAttribute = attribute;
                         }
 
                         haLists.Add(ha);
@@ -381,11 +381,11 @@ namespace Tool.Parse
 
             foreach (HtmlNode node in nodes)
             {
-                HtmlAttribute attributes = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                HtmlAttribute attribute = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
 
-                if (attributes != null)
+                if (attribute != null)
                 {
-                    string src = attributes.Value;
+                    string src = attribute.Value;
                     bool isReplace = false;
 
                     if (!string.IsNullOrWhiteSpace(querySelector.Regex))
@@ -403,13 +403,13 @@ namespace Tool.Parse
                             {
                                 // For images, only a Go.Wh attribute survives a regex miss. Other
                                 // attributes are skipped.
-                                if (!attributes.Name.IsEqual(Go.Wh))
+                                if (!attribute.Name.IsEqual(Go.Wh))
                                 {
                                     continue;
                                 }
                             }
                         }
-                        catch (Exception) { if (!attributes.Name.IsEqual(Go.Wh)) { continue; } }
+                        catch (Exception) { if (!attribute.Name.IsEqual(Go.Wh)) { continue; } }
                     }
 
                     // Inline data images are skipped because they have no address to download.
@@ -438,7 +438,7 @@ namespace Tool.Parse
                         PageUrl = param.Url,
                         PictureHref = src,
                         PictureUrl = toUrl,
-                        HtmlAttribute = attributes,
+                        HtmlAttribute = attribute,
                         IsReplace = isReplace,
                         PicutureType = 1
                     });
@@ -464,24 +464,24 @@ namespace Tool.Parse
 
             foreach (HtmlNode node in nodes)
             {
-                HtmlAttribute attributes = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                HtmlAttribute attribute = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
 
-                if (attributes != null)
+                if (attribute != null)
                 {
                     // Srcset is split on commas, then each candidate on spaces, keeping only the
                     // first token. For example, "a.png 1x, b.png 2x" yields a.png and b.png.
                     // Addresses that themselves contain commas are split apart.
-                    List<string> srcset = attributes.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    List<string> srcset = attribute.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
                     if (srcset.Count > 0)
                     {
-                        foreach (string v in srcset)
+                        foreach (string candidate in srcset)
                         {
-                            List<string> f = v.Split(new[] { @" " }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                            List<string> parts = candidate.Split(new[] { @" " }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                            if (f.Count > 0)
+                            if (parts.Count > 0)
                             {
-                                string src = f[0];
+                                string src = parts[0];
 
                                 if (!string.IsNullOrWhiteSpace(src))
                                 {
@@ -503,7 +503,7 @@ namespace Tool.Parse
                                             PageUrl = param.Url,
                                             PictureHref = src,
                                             PictureUrl = toUrl,
-                                            HtmlAttribute = attributes,
+                                            HtmlAttribute = attribute,
                                             PicutureType = 2
                                         });
                                     }
@@ -522,27 +522,27 @@ namespace Tool.Parse
         /// </summary>
         internal static List<string> GetCssDocUrl(PageParam param, ref ParseResult dataModel, DisplayOptionsModel options)
         {
-            List<string> doms = new List<string>();
+            List<string> styles = new List<string>();
             SetBaseHref(ref param);
-            List<string> hisCss = param.Doc.QuerySelectorAll(Cx.Ey).Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(MatchOptions.IgnoreCase).ToList();
-            doms.AddRange(hisCss);
+            List<string> elementCss = param.Doc.QuerySelectorAll(Cx.Ey).Select(p => p.InnerText).Where(p => !p.IsWhiteSpace()).Distinct(MatchOptions.IgnoreCase).ToList();
+            styles.AddRange(elementCss);
 
-            List<string> attCss = param.Doc.QuerySelectorAll("[" + Cx.Ey + "]").Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value).Where(p => !p.IsWhiteSpace()).Distinct(MatchOptions.IgnoreCase).ToList();
-            doms.AddRange(attCss);
+            List<string> attributeCss = param.Doc.QuerySelectorAll("[" + Cx.Ey + "]").Select(p => p.Attributes.FirstOrDefault(g => g.Name == Cx.Ey)?.Value).Where(p => !p.IsWhiteSpace()).Distinct(MatchOptions.IgnoreCase).ToList();
+            styles.AddRange(attributeCss);
 
             // Inline declarations are wrapped in one synthetic rule under the class Cx.Sb so the
             // stylesheet parser accepts them as a single block.
-            string cssText = "." + Cx.Sb + "{" + string.Join(@";", attCss) + "}";
-            List<string> lstAllCss = new List<string>();
-            lstAllCss.AddRange(hisCss);
-            lstAllCss.Add(cssText);
+            string cssText = "." + Cx.Sb + "{" + string.Join(@";", attributeCss) + "}";
+            List<string> allCss = new List<string>();
+            allCss.AddRange(elementCss);
+            allCss.Add(cssText);
 
             // Style blocks and the synthetic rule are joined with line breaks into a single sheet.
             // Relative URLs inside it resolve against the same base as the page.
-            Stylesheet doc = Obe.AsStyleSheet(string.Join("\n", lstAllCss));
+            Stylesheet doc = Obe.AsStyleSheet(string.Join("\n", allCss));
             CssLinkParser.GetUrls(new SheetParam { Doc = doc, Guid = param.Guid, Url = param.Url, Uri = param.BaseUrl ?? param.ResUri }, ref dataModel, options);
 
-            return doms;
+            return styles;
         }
 
         /// <summary>
@@ -588,9 +588,9 @@ namespace Tool.Parse
 
             foreach (string match in matches)
             {
-                string user = match.CleanValue();
-                string href = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(user);
-                if (string.IsNullOrWhiteSpace(href))
+                string cleaned = match.CleanValue();
+                string toUrl = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(cleaned);
+                if (string.IsNullOrWhiteSpace(toUrl))
                 {
                     continue;
                 }
@@ -601,7 +601,7 @@ namespace Tool.Parse
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     ScriptHref = match,
-                    ScriptUrl = href,
+                    ScriptUrl = toUrl,
                     HtmlAttribute = null,
                     ScriptType = 3,
                     IsReplace = false,
@@ -616,11 +616,11 @@ namespace Tool.Parse
 
             foreach (HtmlNode node in nodes)
             {
-                HtmlAttribute attributes = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
+                HtmlAttribute attribute = node.Attributes.FirstOrDefault(attr => attr.Name.IsEqual(querySelector.Attribute));
 
-                if (attributes != null)
+                if (attribute != null)
                 {
-                    string src = attributes.Value;
+                    string src = attribute.Value;
                     bool isReplace = false;
 
                     if (!string.IsNullOrWhiteSpace(querySelector.Regex))
@@ -636,13 +636,13 @@ namespace Tool.Parse
                             }
                             else
                             {
-                                if (!attributes.Name.IsEqual(Go.Wh))
+                                if (!attribute.Name.IsEqual(Go.Wh))
                                 {
                                     continue;
                                 }
                             }
                         }
-                        catch (Exception) { if (!attributes.Name.IsEqual(Go.Wh)) { continue; } }
+                        catch (Exception) { if (!attribute.Name.IsEqual(Go.Wh)) { continue; } }
                     }
 
                     string toUrl = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(src);
@@ -658,7 +658,7 @@ namespace Tool.Parse
                         PageUrl = param.Url,
                         ScriptHref = src,
                         ScriptUrl = toUrl,
-                        HtmlAttribute = attributes,
+                        HtmlAttribute = attribute,
                         ScriptType = 1,
                         IsReplace = isReplace,
                         IsDownload = false
@@ -714,18 +714,18 @@ namespace Tool.Parse
             {
                 // Here the name comparison is exact and case-sensitive, unlike the lowercase
                 // comparison in SetBaseHref.
-                HtmlAttribute rel = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
+                HtmlAttribute attribute = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Gp);
 
-                if (rel != null)
+                if (attribute != null)
                 {
                     bool isPreFile = false;
-                    HtmlAttribute as2 = node.Attributes.FirstOrDefault(attr => attr.Name == Cx.En);
-                    if (as2 != null && RunSettings.PreFileRels.IsContains(as2.Value))
+                    HtmlAttribute rel = node.Attributes.FirstOrDefault(attr => attr.Name == Cx.En);
+                    if (rel != null && RunSettings.PreFileRels.IsContains(rel.Value))
                     {
                         isPreFile = true;
                     }
 
-                    string href = rel.Value;
+                    string href = attribute.Value;
                     string toUrl = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(href);
                     if (string.IsNullOrWhiteSpace(toUrl))
                     {
@@ -739,7 +739,7 @@ namespace Tool.Parse
                         PageUrl = param.Url,
                         LinkHref = href,
                         LinkUrl = toUrl,
-                        HtmlAttribute = rel,
+                        HtmlAttribute = attribute,
                         LinkType = 1,
                         IsPreFile = isPreFile,
                         IsDownload = false
@@ -777,9 +777,9 @@ namespace Tool.Parse
 
             foreach (string match in matches)
             {
-                string user = match.CleanValue();
-                string href = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(user);
-                if (string.IsNullOrWhiteSpace(href))
+                string cleaned = match.CleanValue();
+                string toUrl = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(cleaned);
+                if (string.IsNullOrWhiteSpace(toUrl))
                 {
                     continue;
                 }
@@ -790,7 +790,7 @@ namespace Tool.Parse
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     LinkHref = match,
-                    LinkUrl = href,
+                    LinkUrl = toUrl,
                     HtmlNode = null,
                     LinkType = 3,
                     IsDownload = false
@@ -838,11 +838,11 @@ namespace Tool.Parse
 
             foreach (HtmlNode node in nodes)
             {
-                HtmlAttribute rel = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
+                HtmlAttribute attribute = node.Attributes.FirstOrDefault(attr => attr.Name == Go.Wh);
 
-                if (rel != null)
+                if (attribute != null)
                 {
-                    string href = rel.Value;
+                    string href = attribute.Value;
                     string toUrl = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(href);
                     if (string.IsNullOrWhiteSpace(toUrl))
                     {
@@ -856,7 +856,7 @@ namespace Tool.Parse
                         PageUrl = param.Url,
                         FlashHref = href,
                         FlashUrl = toUrl,
-                        HtmlAttribute = rel
+                        HtmlAttribute = attribute
                     });
                 }
             }
@@ -893,9 +893,9 @@ namespace Tool.Parse
 
             foreach (string match in matches)
             {
-                string user = match.CleanValue();
-                string href = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(user);
-                if (string.IsNullOrWhiteSpace(href))
+                string cleaned = match.CleanValue();
+                string toUrl = (param.BaseUrl ?? param.ResUri).ToAbsoluteUrl(cleaned);
+                if (string.IsNullOrWhiteSpace(toUrl))
                 {
                     continue;
                 }
@@ -906,7 +906,7 @@ namespace Tool.Parse
                     PageGuid = param.Guid,
                     PageUrl = param.Url,
                     FileHref = match,
-                    FileUrl = href,
+                    FileUrl = toUrl,
                     FileType = 1
                 });
             }
