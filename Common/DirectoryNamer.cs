@@ -55,11 +55,11 @@ namespace Tool.Common
         {
             var id = string.Empty;
             //固定目录
-            var f = string.Format(StringResources.Text71, RunSettings.TempRoot, AppState.TempSaveDir);
-            DwrUtility.ObjectExt.CreateDirByFilePath(f);
-            if (CacheOptions.ContinueLastRun && File.Exists(f))
+            var saveDirFile = string.Format(StringResources.Text71, RunSettings.TempRoot, AppState.TempSaveDir);
+            DwrUtility.ObjectExt.CreateDirByFilePath(saveDirFile);
+            if (CacheOptions.ContinueLastRun && File.Exists(saveDirFile))
             {
-                id = File.ReadAllText(f, System.Text.Encoding.UTF8);
+                id = File.ReadAllText(saveDirFile, System.Text.Encoding.UTF8);
                 if (Directory.Exists(RunSettings.SaveRoot.Tes() + Path.DirectorySeparatorChar + id)) { return id; }
             }
 
@@ -72,8 +72,8 @@ namespace Tool.Common
             }
 
             id = index == 1 ? dir : $"{dir}_{index}";
-            if (File.Exists(f)) { FileHelper.DeleteFile(f, true); }
-            File.WriteAllText(f, id, System.Text.Encoding.UTF8);
+            if (File.Exists(saveDirFile)) { FileHelper.DeleteFile(saveDirFile, true); }
+            File.WriteAllText(saveDirFile, id, System.Text.Encoding.UTF8);
             return id;
         }
 
@@ -85,8 +85,8 @@ namespace Tool.Common
         /// <returns></returns>
         internal static string GetTargetDirectory(string dir)
         {
-            var dir1 = $"{TextTable.TextOmega}{Path.DirectorySeparatorChar}{PathParts.Fp}{dir}";
-            var dir2 = string.Empty;
+            var fixedDir = $"{TextTable.TextOmega}{Path.DirectorySeparatorChar}{PathParts.Fp}{dir}";
+            var target = string.Empty;
             switch (RunSettings.Mode)
             {
                 case ProcessType.Fi:
@@ -95,21 +95,21 @@ namespace Tool.Common
                 case ProcessType.Fl:
                 case ProcessType.Fm:
                 case ProcessType.Fo:
-                    dir2 = dir1; break;
+                    target = fixedDir; break;
                 case ProcessType.Fj:
                     var index = 1;
-                    var name = $"{RunSettings.TempRoot}{dir1}_{index}";
+                    var name = $"{RunSettings.TempRoot}{fixedDir}_{index}";
                     while (Directory.Exists(name))
                     {
                         index++;
-                        name = $"{RunSettings.TempRoot}{dir1}_{index}";
+                        name = $"{RunSettings.TempRoot}{fixedDir}_{index}";
                     }
-                    dir2 = $"{dir1}_{index}";
+                    target = $"{fixedDir}_{index}";
                     break;
-                default: dir2 = Guid.NewGuid().ToString("N"); break;
+                default: target = Guid.NewGuid().ToString("N"); break;
             }
 
-            return dir2;
+            return target;
         }
     }
 }

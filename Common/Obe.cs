@@ -115,7 +115,7 @@ namespace Tool.Common
         /// <summary>
         /// 读取页面 (按页面声明的编码)
         /// </summary>
-        internal static string ReadHtmlSheet(ISavedObject obj)
+        internal static string ReadHtml(ISavedObject obj)
         {
             var path = RunSettings.TempRoot + obj.TempFilePath + obj.TempFileName;
             if (!File.Exists(path)) { return ""; }

@@ -13,12 +13,12 @@ namespace Tool.Common
         //关键字和替换内容
         private static List<TermEntry> Terms { get; set; }
         //忽略关键字正则
-        private static Regex Reg { get; set; }
-        private static Regex Reg1 { get; set; }
-        private static Regex Reg2 { get; set; }
-        private static Regex Reg3 { get; set; }
-        private static Regex Reg4 { get; set; }
-        private static Regex Reg5 { get; set; }
+        private static Regex TagRegex { get; set; }
+        private static Regex HeadRegex { get; set; }
+        private static Regex ScriptRegex { get; set; }
+        private static Regex StyleRegex { get; set; }
+        private static Regex TitleRegex { get; set; }
+        private static Regex LinkRegex { get; set; }
 
         /// <summary>
         /// 初始化关键字替换 排除替换
@@ -32,12 +32,12 @@ namespace Tool.Common
             var ls = input.R8.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Distinct().OrderByDescending(p => p.Length).ToList();
             if (ls.Count == 0) { return; }
             Terms = ls.Select(p => new TermEntry { Keyword = p, Link = string.Format(string.Format(AltTextTable.AltTextBriar, input.R9), p) }).ToList();
-            Reg = new Regex(AltTextTable.AltTextCobble, MatchOptions.IgnoreCaseRegex);
-            Reg1 = new Regex(AltTextTable.AltTextDrift, MatchOptions.IgnoreCaseRegex);
-            Reg2 = new Regex(AltTextTable.AltTextEbb, MatchOptions.IgnoreCaseRegex);
-            Reg3 = new Regex(AltTextTable.AltTextFern, MatchOptions.IgnoreCaseRegex);
-            Reg4 = new Regex(AltTextTable.AltTextJade, MatchOptions.IgnoreCaseRegex);
-            Reg5 = new Regex(AltTextTable.AltTextGlade, MatchOptions.IgnoreCaseRegex);
+            TagRegex = new Regex(AltTextTable.AltTextCobble, MatchOptions.IgnoreCaseRegex);
+            HeadRegex = new Regex(AltTextTable.AltTextDrift, MatchOptions.IgnoreCaseRegex);
+            ScriptRegex = new Regex(AltTextTable.AltTextEbb, MatchOptions.IgnoreCaseRegex);
+            StyleRegex = new Regex(AltTextTable.AltTextFern, MatchOptions.IgnoreCaseRegex);
+            TitleRegex = new Regex(AltTextTable.AltTextJade, MatchOptions.IgnoreCaseRegex);
+            LinkRegex = new Regex(AltTextTable.AltTextGlade, MatchOptions.IgnoreCaseRegex);
         }
 
         /// <summary>
@@ -58,14 +58,14 @@ namespace Tool.Common
 
             //把需要忽略的内容替换为 GUID
             var placeholders = new List<KeyValue>();
-            s = ProtectMatches(s, Reg1, ref placeholders);
-            s = ProtectMatches(s, Reg2, ref placeholders);
-            s = ProtectMatches(s, Reg3, ref placeholders);
-            s = ProtectMatches(s, Reg4, ref placeholders);
-            s = ProtectMatches(s, Reg5, ref placeholders);
+            s = ProtectMatches(s, HeadRegex, ref placeholders);
+            s = ProtectMatches(s, ScriptRegex, ref placeholders);
+            s = ProtectMatches(s, StyleRegex, ref placeholders);
+            s = ProtectMatches(s, TitleRegex, ref placeholders);
+            s = ProtectMatches(s, LinkRegex, ref placeholders);
 
-            var matches = Reg.Matches(s);
-            var parts = Reg.Split(s);
+            var matches = TagRegex.Matches(s);
+            var parts = TagRegex.Split(s);
             var sb = new StringBuilder();
             for (var i = 0; i < parts.Length; i++)
             {

@@ -13,11 +13,11 @@ namespace Tool.Common
             var match = reg.Match(line);
             if (match.Success)
             {
-                var v1 = match.Value;
-                var lc = line.Split(new[] { v1 }, StringSplitOptions.RemoveEmptyEntries);
-                if (lc.Length > 1)
+                var label = match.Value;
+                var parts = line.Split(new[] { label }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length > 1)
                 {
-                    var url = lc[1];
+                    var url = parts[1];
                     if (!url.IsWhiteSpace())
                     {
                         if (!url.IsHttpUrl()) { url = "http://" + url; }
@@ -36,16 +36,16 @@ namespace Tool.Common
             var match = reg.Match(line);
             if (match.Success)
             {
-                var v1 = match.Value;
-                var lc = line.Split(new[] { v1 }, StringSplitOptions.RemoveEmptyEntries);
-                if (lc.Length > 1)
+                var label = match.Value;
+                var parts = line.Split(new[] { label }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length > 1)
                 {
-                    var url = lc[1];
+                    var url = parts[1];
                     if (!url.IsWhiteSpace())
                     {
                         if (!url.IsHttpUrl()) { url = "http://" + url; }
-                        var u1 = url.ToUri();
-                        if (u1 != null) { result = u1.Host + "/"; }
+                        var uri = url.ToUri();
+                        if (uri != null) { result = uri.Host + "/"; }
                     }
                 }
             }

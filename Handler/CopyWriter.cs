@@ -375,7 +375,7 @@ namespace Tool.Handler
                 // document is parsed, then each attribute is rewritten on the DOM, then the whole
                 // serialised text is processed, and the mapped values are restored at the very
                 // end.
-                string html = Common.Obe.ReadHtmlSheet(obj);
+                string html = Common.Obe.ReadHtml(obj);
 
                 string? charset = DwrRestSharp.HtmlSheet.HtmlSheetExtension.GetEncodingByHtml(html);
                 // The page's declared charset is replaced when it is missing or differs from the

@@ -62,7 +62,7 @@ namespace Tool.Parse
         /// Collects page hyperlinks from the configured selectors, then adds regex matches from the
         /// raw HTML when A19 is set. PageType is 1 for selector hits and 2 for raw matches.
         /// </summary>
-        internal static List<D7> GetHyperLinkUrl(bool isAllDomain, PageParam param, bool useExclusion, bool userInclude, bool keepAttribute)
+        internal static List<D7> GetHyperLinkUrl(bool isAllDomain, PageParam param, bool useExclusion, bool useInclusion, bool keepAttribute)
         {
             SetBaseHref(ref param);
             List<D7> haLists = new List<D7>();
@@ -70,7 +70,7 @@ namespace Tool.Parse
             {
                 foreach (SelectorSetting querySelector in RunSettings.PageSelectors)
                 {
-                    GetHyperLinkUrlDetail(isAllDomain, param, querySelector, ref haLists, useExclusion, userInclude, keepAttribute);
+                    GetHyperLinkUrlDetail(isAllDomain, param, querySelector, ref haLists, useExclusion, useInclusion, keepAttribute);
                     // IsR is static, so this block runs only once per process, on the first
                     // selector, after that selector's links have been collected. Later calls reuse
                     // the cached result.
@@ -123,7 +123,7 @@ namespace Tool.Parse
                 }
             }
 
-            GetPageMatchLink(isAllDomain, param, useExclusion, userInclude, ref haLists);
+            GetPageMatchLink(isAllDomain, param, useExclusion, useInclusion, ref haLists);
 
             return haLists;
         }
@@ -132,7 +132,7 @@ namespace Tool.Parse
         /// Raw-HTML matching is a second pass over param.Html. It can return links the selectors
         /// already found, and duplicates are not removed here.
         /// </summary>
-        private static void GetPageMatchLink(bool isAllDomain, PageParam param, bool useExclusion, bool userInclude, ref List<D7> haLists)
+        private static void GetPageMatchLink(bool isAllDomain, PageParam param, bool useExclusion, bool useInclusion, ref List<D7> haLists)
         {
             if (!Gv.A19)
             {
@@ -156,7 +156,7 @@ namespace Tool.Parse
                 // The match is passed through CleanValue before resolving, but the raw match text is what
                 // gets stored as PageHyperLink.
                 string cleaned = match.CleanValue();
-                if (GetToUrl(isAllDomain, param, useExclusion, userInclude, cleaned, out string toUrl))
+                if (GetToUrl(isAllDomain, param, useExclusion, useInclusion, cleaned, out string toUrl))
                 {
                     matchList.Add(new D7
                     {
@@ -176,7 +176,7 @@ namespace Tool.Parse
             haLists.AddRange(matchList);
         }
 
-        private static void GetHyperLinkUrlDetail(bool isAllDomain, PageParam param, SelectorSetting querySelector, ref List<D7> haLists, bool useExclusion, bool userInclude, bool keepAttribute)
+        private static void GetHyperLinkUrlDetail(bool isAllDomain, PageParam param, SelectorSetting querySelector, ref List<D7> haLists, bool useExclusion, bool useInclusion, bool keepAttribute)
         {
             IEnumerable<HtmlNode> nodes = param.Doc.QuerySelectorAll(querySelector.Selector);
 
@@ -224,7 +224,7 @@ namespace Tool.Parse
                         }
                     }
 
-                    if (GetToUrl(isAllDomain, param, useExclusion, userInclude, href, out string toUrl))
+                    if (GetToUrl(isAllDomain, param, useExclusion, useInclusion, href, out string toUrl))
                     {
                         // Roughly one link in five, since Next(0, 5) yields 0 to 4, checks Hrs.C.
                         // When that fails, the method returns for the whole selector and skips the
@@ -262,7 +262,7 @@ namespace Tool.Parse
             }
         }
 
-        private static bool GetToUrl(bool isAllDomain, PageParam param, bool useExclusion, bool userInclude, string value, out string toUrl)
+        private static bool GetToUrl(bool isAllDomain, PageParam param, bool useExclusion, bool useInclusion, string value, out string toUrl)
         {
             // A base tag's address, when set by SetBaseHref, takes priority over the resource's
             // own address when resolving relative values.
@@ -292,7 +292,7 @@ namespace Tool.Parse
                 }
             }
 
-            if (userInclude)
+            if (useInclusion)
             {
                 if (RunSettings.PageIncludes.Count > 0)
                 {

@@ -16,7 +16,7 @@ namespace Tool.Parse
         internal static ParseResult GetPageUrl(D60 page)
         {
             var dataModel = new ParseResult();
-            var html = Obe.ReadHtmlSheet(page);
+            var html = Obe.ReadHtml(page);
             var param = new PageParam { Doc = Obe.AsHtmlDocument(html), Html = html, Guid = page.PageGuid, Url = page.ObjectUrl, ResUri = page.ResUrl.ToBothUri(page.ObjectUrl) };
             PageParser.GetLinkUrl(param, ref dataModel);
             PageParser.GetScriptUrl(param, ref dataModel);
