@@ -1,6 +1,6 @@
 // Stand-in for the HtmlAgilityPack.CssSelectors library, written from its callers in this project:
 // QuerySelector / QuerySelectorAll for the forms tag, [attr], tag[attr], tag[attr=value] and comma lists.
-// It sits in the global namespace because Ccm calls it on an HtmlDocument without importing any namespace for it.
+// It sits in the global namespace because CopyWriter calls it on an HtmlDocument without importing any namespace for it.
 using System;
 using System.Collections.Generic;
 using System.Linq;

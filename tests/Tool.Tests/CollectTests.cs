@@ -40,7 +40,7 @@ namespace Tool.Tests
         }
 
         [Fact]
-        public void ElhStoresReferencesObjectsAndStyleSheetContentsOnce()
+        public void CollectStoresReferencesObjectsAndStyleSheetContentsOnce()
         {
             using var site = new TestSite(new Dictionary<string, string>
             {

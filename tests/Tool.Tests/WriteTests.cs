@@ -160,7 +160,7 @@ namespace Tool.Tests
         }
 
         [Fact]
-        public void UnsavedPageLinksTakeCdiValue()
+        public void UnsavedPageLinksTakeTheirSetValue()
         {
             using var site = new TestSite(new Dictionary<string, string>());
             var page = @"<html><body><a href=""gone.html"" target=""_blank"">x</a></body></html>";
