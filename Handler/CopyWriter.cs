@@ -571,13 +571,13 @@ namespace Tool.Handler
                                 }
                                 else
                                 {
-                                    if (UnsavedPageLink.TryGet(out string d, out bool isR))
+                                    if (UnsavedPageLink.TryGet(out string value, out bool isScript))
                                     {
-                                        item.HtmlAttribute.Value = Common.Obe.AddMap(d, mum);
-                                        // When UnsavedPageLink reports isR and Gv.A19 is set, an owner-node
+                                        item.HtmlAttribute.Value = Common.Obe.AddMap(value, mum);
+                                        // When UnsavedPageLink reports isScript and Gv.A19 is set, an owner-node
                                         // attribute whose name and value match the Zz pair has its
                                         // value swapped to Zz.Dx.
-                                        if (Gv.A19 && isR)
+                                        if (Gv.A19 && isScript)
                                         {
                                             HtmlAgilityPack.HtmlAttributeCollection? attributes = item.HtmlAttribute?.OwnerNode?.Attributes;
                                             if (attributes != null)

@@ -12,10 +12,10 @@ namespace Tool.Handler
         /// </summary>
         internal static string Value { get; set; } = "";
 
-        internal static bool TryGet(out string d, out bool isR)
+        internal static bool TryGet(out string value, out bool isScript)
         {
-            d = Value;
-            isR = Value.IsStartsWith("javascript:");
+            value = Value;
+            isScript = Value.IsStartsWith("javascript:");
             return !Value.IsWhiteSpace();
         }
     }
